@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using UnityEngine;
+using FluffyUnderware.Curvy;
+
+/// <summary>
+/// Picks random spawn data for animals on the Curvy splines and counts captures.
+/// </summary>
+public class AnimalsManager : MonoBehaviour {
+
+    public static AnimalsManager Instance;
+
+    [SerializeField] public EditorReferences references = new EditorReferences();
+
+    [System.Serializable]
+    public class EditorReferences
+    {
+        public CurvySpline[] splines;
+        public Animal[] animalPrefabs;
+    }
+
+    public struct AnimalSpawnInfos
+    {
+        public int splineIndex;
+        public int animalIndex;
+        public int direction;
+        public float initialPosition;
+    }
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+
+    public AnimalSpawnInfos GetRandomAnimal()
+    {
+        // splines must not be empty, or the index becomes 0 with nothing to point to.
+        var spawnInfo = new AnimalSpawnInfos
+        {
+            splineIndex = Random.Range(0, references.splines.Length),
+            direction = Random.value < 0.5f ? 1 : -1,
+            initialPosition = Random.Range(0.0f, 1.0f),
+        };
+
+        // Check if simulature exists
+        var simulatures = new List<Animal>();
+
+        // The list starts empty, so the loop never runs and the random prefab branch is the one
+        // taken.
+        foreach(var s in simulatures)
+        {
+            if (!s.IsCaptured) simulatures.Add(s);
+        }
+
+        if (simulatures.Count == 0)
+        {
+            // There is no simulature, pick a random animal
+            spawnInfo.animalIndex = Random.Range(0, references.animalPrefabs.Length);
+        }
+        else
+        {
+            // Pick a non-captured animal
+            spawnInfo.animalIndex = Random.Range(0, simulatures.Count);
+        }
+
+        return spawnInfo;
+    }
+
+    /// <summary>
+    /// One spawn entry per animal prefab, in prefab order, each on a random spline and direction.
+    /// </summary>
+    public AnimalSpawnInfos[] TestSpawnAll()
+    {
+        var infos = new List<AnimalSpawnInfos>();
+
+        for (int i = 0; i < references.animalPrefabs.Length; i++)
+        {
+            var spawnInfo = new AnimalSpawnInfos
+            {
+                splineIndex = Random.Range(0, references.splines.Length),
+                direction = Random.value < 0.5f ? 1 : -1,
+                initialPosition = Random.Range(0.0f, 1.0f),
+                animalIndex = i
+            };
+
+            infos.Add(spawnInfo);
+        }
+
+        return infos.ToArray();
+    }
+
+    public void OnCaptureAnimal(Animal a)
+    {
+        a.AddCaptured();
+
+        var captured = 0;
+
+        // Recounts every capture so the achievement gets the full total, not a running increment.
+        foreach(var anim in references.animalPrefabs)
+        {
+            if (anim.IsCaptured) captured++;
+        }
+
+        AchievementManager.instance.SetPersistentData(AchievementKeys.Zoo, captured);
+    }
+}
