@@ -41,14 +41,12 @@ public class AnimalsManager : MonoBehaviour {
             initialPosition = Random.Range(0.0f, 1.0f),
         };
 
-        // Check if simulature exists
-        var simulatures = new List<Animal>();
+        // Check if simulature exists: the prefab indices of the animals not captured yet
+        var simulatures = new List<int>();
 
-        // The list starts empty, so the loop never runs and the random prefab branch is the one
-        // taken.
-        foreach(var s in simulatures)
+        for (int i = 0; i < references.animalPrefabs.Length; i++)
         {
-            if (!s.IsCaptured) simulatures.Add(s);
+            if (!references.animalPrefabs[i].IsCaptured) simulatures.Add(i);
         }
 
         if (simulatures.Count == 0)
@@ -59,7 +57,7 @@ public class AnimalsManager : MonoBehaviour {
         else
         {
             // Pick a non-captured animal
-            spawnInfo.animalIndex = Random.Range(0, simulatures.Count);
+            spawnInfo.animalIndex = simulatures[Random.Range(0, simulatures.Count)];
         }
 
         return spawnInfo;

@@ -44,6 +44,7 @@ public partial class FallingObject : MonoBehaviour
     private List<MeshRenderer> visibleRenderers = new List<MeshRenderer>();
     private List<Renderer> transparentRenderers = new List<Renderer>();
     private Dictionary<MeshRenderer, Material> _baseMaterials = new Dictionary<MeshRenderer, Material>();
+    private Vector3 _savedPosition;
     private Quaternion _savedRotation;
     private Hole _capturedBy;
     private bool _isTransparent;

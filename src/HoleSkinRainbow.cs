@@ -11,6 +11,8 @@ public partial class HoleSkinRainbow : MonoBehaviour
     /// </summary>
     public MeshRenderer[] renderers;
 
+    public Color[] colors;
+
     private Transform[] rendTransforms;
     private Vector3[] localPositions;
     private Quaternion[] localRotations;

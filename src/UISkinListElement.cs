@@ -32,6 +32,8 @@ public partial class UISkinListElement : MonoBehaviour {
 
     private Achievement _achievement;
 
+    private Color _currentColor;
+
     private Tween _infoPopupTween = null;
 
     /// <summary>

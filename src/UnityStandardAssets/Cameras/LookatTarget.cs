@@ -4,7 +4,10 @@ namespace UnityStandardAssets.Cameras
 {
     public class LookatTarget : AbstractTargetFollower
     {
+        [SerializeField] private Vector2 m_RotationRange;
         [SerializeField] private float m_FollowSpeed = 1f;
+        private Vector3 m_FollowAngles;
+        private Vector3 m_FollowVelocity;
         private Quaternion m_OriginalRotation;
 
 
