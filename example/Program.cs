@@ -19,7 +19,7 @@ public static class Program
             : Environment.GetEnvironmentVariable("PREFS_PATH") ?? "prefs.json";
         SceneManager.RegisterScene("Main", SceneBuilder.Build);
         SceneManager.LoadSceneNow("Main");
-        for (int f = 0; f < 5; f++) EngineHost.Step();
+        Settle();
 
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -28,7 +28,9 @@ public static class Program
             if (w.Length == 0) continue;
             if (w[0] == "quit") break;
             Run(w, line.Trim());
+            int builds = SceneBuilder.Builds;
             EngineHost.Step();   // every command is followed by at least one frame
+            if (SceneBuilder.Builds != builds) Settle();
         }
         EngineHost.Quit();
         return 0;
@@ -51,8 +53,16 @@ public static class Program
                     if (t.enabled && t.gameObject.activeInHierarchy && !string.IsNullOrWhiteSpace(t.text))
                         Console.WriteLine("{0}: {1}", t.gameObject.name, t.text.Replace("\r", "").Replace("\n", " / "));
                 break;
+            case "dbg2": { var h = GameManager.Instance.CurrentHole; foreach (var fo in GameManager.Instance.DynamicallyFallingObjects) { var d = fo.transform.position - h.transform.position; d.y = 0; if (d.magnitude < 3) Console.WriteLine($"  {fo.name} {fo.transform.position} d={d.magnitude:0.00} layer={fo.gameObject.layer} kin={fo.GetComponent<Rigidbody>().isKinematic}"); } Console.WriteLine($"hole {h.transform.position} pts={h.Points}"); break; }
+            case "dbg": { var h = GameManager.Instance.CurrentHole; Console.WriteLine($"DBG t={Time.time} pos={h?.transform.position} size={h?.Size} pts={h?.Points} started={GameManager.Instance.HasGameStarted} falling={GameManager.Instance.DynamicallyFallingObjects.Count} holes={GameManager.Instance.Holes.Count}"); foreach (var o in GameManager.Instance.Holes) Console.WriteLine($"  {o.PlayerName} {o.transform.position} size={o.Size} dead={o.IsDead} bot={o.IsBot}"); break; }
             default: Console.WriteLine("unknown command: " + line); break;
         }
+    }
+
+    /// <summary>A few frames, so a freshly built scene has started (Start, the first Updates).</summary>
+    static void Settle()
+    {
+        for (int f = 0; f < 5; f++) EngineHost.Step();
     }
 
     /// <summary>A button press: the public method on the first active, enabled component of that type.</summary>

@@ -21,7 +21,7 @@ public class GameManager : MonoBehaviour
     /// A fallable object that dropped this far below the height it was made fallable at is inside
     /// the pipe: it stays fallable and moves along with its hole.
     /// </summary>
-    private const float FALL_COMMIT_DROP = 0.1f;
+    private const float FALL_COMMIT_DROP = 0.02f;
     /// <summary>
     /// An object that fell this low missed every pipe and is removed.
     /// </summary>
@@ -82,12 +82,13 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Makes the objects over a hole that can swallow them fallable, moves the ones inside a pipe
-    /// along with their hole, and puts back those whose hole moved away before they dropped.
+    /// During play, makes the objects over a hole that can swallow them fallable, moves the ones
+    /// inside a pipe along with their hole, and puts back those whose hole moved away before they
+    /// dropped.
     /// </summary>
     private void Update()
     {
-        if (!HasGameStarted)
+        if (!HasGameStarted || HasGameEnded)
             return;
 
         for (int i = _fallingObjects.Count - 1; i >= 0; i--)
@@ -287,7 +288,8 @@ public class GameManager : MonoBehaviour
         NetworkGameManager.Instance.EndGame();
 
         float ratio = SpeedRunRatio;
-        PlayerData.Instance.BestScoreSpeedRun = Mathf.Max(PlayerData.Instance.BestScoreSpeedRun, ratio * 100f);
+        // Floored to the two decimals the progress shows.
+        PlayerData.Instance.BestScoreSpeedRun = Mathf.Max(PlayerData.Instance.BestScoreSpeedRun, Mathf.Floor(ratio * 10000) / 100);
         CreditXp(Formulas.ConvertRatioToXp(ratio));
 
         UIManager.Instance.EndGameSpeedRun(ratio, CurrentHole.Points);

@@ -179,8 +179,15 @@ public class Hole : NetworkBehaviour
         return d.magnitude < references.contentTransform.localScale.x / 2f;
     }
 
+    /// <summary>
+    /// Points arriving after the end (objects still falling) are not counted, so the ranking stays
+    /// as shown.
+    /// </summary>
     public void AddPoints(int points)
     {
+        if (GameManager.Instance.HasGameEnded)
+            return;
+
         Points += points;
         if (isLocalPlayer)
             UIManager.Instance.AddPoints(points);
@@ -205,6 +212,9 @@ public class Hole : NetworkBehaviour
     /// </summary>
     public void AddKill(int count, Hole eaten)
     {
+        if (GameManager.Instance.HasGameEnded)
+            return;
+
         int points = Formulas.GetXpByEatingPlayer(eaten.Size) * count;
         Kills += count;
         Points += points;
@@ -233,8 +243,9 @@ public class Hole : NetworkBehaviour
         if (HoleLobbyManager.Instance.CurrentGameMode == HoleLobbyManager.GameMode.BattleRoyale)
         {
             UIManager.Instance.SetRemainingHoles(gameManager.AliveCount);
+            // At the end of the frame, once the eater has counted this kill.
             if (isLocalPlayer || gameManager.AliveCount == 1)
-                gameManager.EndGame();
+                gameManager.Invoke("EndGame", 0f);
             return;
         }
 

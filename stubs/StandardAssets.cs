@@ -8,8 +8,6 @@ namespace UnityStandardAssets.Cameras
     {
         [SerializeField] protected Transform m_Target;
 
-        public Transform Target => m_Target;
-
         protected virtual void Start() { }
 
         protected virtual void LateUpdate()

@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value; }
         public int GetInstanceID() => _id;
-        public override string ToString() => $"{name} ({GetType().Name})";
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => _id;
 
@@ -31,14 +30,11 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => (T)EngineCore.Clone(original, null);
         /// <summary>Clones under parent, keeping the original's local position, rotation and scale.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineCore.Clone(original, parent);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)EngineCore.Clone(original, null, position, rotation);
         public static Object Instantiate(Object original) => EngineCore.Clone(original, null);
         public static Object Instantiate(Object original, Transform parent) => EngineCore.Clone(original, parent);
 
         /// <summary>Destroys at the end of the frame: a GameObject with its hierarchy, a component alone.</summary>
         public static void Destroy(Object obj) => EngineCore.QueueDestroy(obj);
-        public static void DestroyImmediate(Object obj) => EngineCore.DestroyNow(obj);
 
         /// <summary>Keeps a root GameObject (and everything under it) through SceneManager.LoadScene.</summary>
         public static void DontDestroyOnLoad(Object target)
@@ -61,16 +57,14 @@ namespace UnityEngine
         public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             _name = name;
             EngineCore.Objects.Add(this);
             EngineCore.Attach(this, _transform = new Transform());
-            foreach (var t in components) AddComponent(t);
         }
 
         public Transform transform => _transform;
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (_transform._parent == null || _transform._parent.gameObject.activeInHierarchy);
 
@@ -95,12 +89,6 @@ namespace UnityEngine
             EngineCore.Attach(this, c);
             if (c is MonoBehaviour b && activeInHierarchy) EngineCore.Wake(b);
             return c;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in _components) if (!c._destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
         }
 
         public T GetComponent<T>()
@@ -178,7 +166,6 @@ namespace UnityEngine
         public override string name { get => _gameObject.name; set => _gameObject.name = value; }
         public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
 
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
@@ -203,8 +190,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour b) EngineCore.EnabledChanged(b);
             }
         }
-
-        public bool isActiveAndEnabled => _enabled && _gameObject.activeInHierarchy;
     }
 
     /// <summary>
@@ -219,14 +204,13 @@ namespace UnityEngine
         /// <summary>Runs the routine at once up to its first yield; the rest runs on later frames.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => EngineCore.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine._done = true; }
-        public void StopAllCoroutines() => EngineCore.StopCoroutines(this);
 
         /// <summary>Calls the named method (on the most derived class) after time seconds, unless this is destroyed first.</summary>
         public void Invoke(string methodName, float time) => EngineCore.AddInvoke(this, methodName, time);
     }
 
     /// <summary>Position, rotation and scale relative to the parent; children in sibling order.</summary>
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 _localPosition = Vector3.zero;
         internal Quaternion _localRotation = Quaternion.identity;
@@ -254,16 +238,11 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         /// <summary>World scale, ignoring the skew that rotated parents would add.</summary>
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
-        public Transform root => _parent == null ? this : _parent.root;
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
         public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-        public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
 
         public void SetParent(Transform parent) => SetParent(parent, true);
 
@@ -304,13 +283,6 @@ namespace UnityEngine
         /// <summary>Turns about the local axes (Space.Self), by the given degrees.</summary>
         public void Rotate(Vector3 eulers) => _localRotation = _localRotation * Quaternion.Euler(eulers);
 
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 dir = worldPosition - position;
-            if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir, Vector3.up);
-        }
-
         static Vector3 Divide(Vector3 a, Vector3 b) =>
             new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
     }
@@ -335,7 +307,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour _owner;
         internal IEnumerator _routine;
-        internal Coroutine _waitFor;
         internal float _waitUntil;
         internal int _frame;
         internal bool _endOfFrame, _done;

@@ -304,7 +304,6 @@ namespace UnityEngine
         {
             c._frame = Time.frameCount;
             c._endOfFrame = false;
-            c._waitFor = null;
             c._waitUntil = 0f;
             bool more;
             try { more = c._routine.MoveNext(); }
@@ -314,18 +313,17 @@ namespace UnityEngine
             {
                 case WaitForSeconds w: c._waitUntil = Time.time + w._seconds; break;
                 case WaitForEndOfFrame _: c._endOfFrame = true; break;
-                case Coroutine other: c._waitFor = other; break;
             }
         }
 
-        /// <summary>endOfFrame false: those due after Update (null: next frame; seconds reached; awaited coroutine done).
+        /// <summary>endOfFrame false: those due after Update (null: next frame; WaitForSeconds: its time reached).
         /// True: those waiting for the end of the frame.</summary>
         internal static void RunCoroutines(bool endOfFrame)
         {
             foreach (var c in Coroutines.ToArray())
             {
                 if (c._done || c._owner._destroyed || c._endOfFrame != endOfFrame) continue;
-                if (!endOfFrame && (c._frame == Time.frameCount || Time.time + Eps < c._waitUntil || c._waitFor != null && !c._waitFor._done))
+                if (!endOfFrame && (c._frame == Time.frameCount || Time.time + Eps < c._waitUntil))
                     continue;
                 Advance(c);
             }
@@ -354,9 +352,9 @@ namespace UnityEngine
         /// <summary>
         /// Clones original's whole GameObject hierarchy: new components (constructors run), then their copied
         /// fields (see Fields), references into the hierarchy pointed at the clones. Under a parent the local pose
-        /// is kept; at the root the world pose (or the one given). Returns the clone matching original.
+        /// is kept; at the root the world pose. Returns the clone matching original.
         /// </summary>
-        internal static Object Clone(Object original, Transform parent, Vector3? position = null, Quaternion? rotation = null)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             if (!(original is GameObject) && !(original is Component))
@@ -376,8 +374,8 @@ namespace UnityEngine
             if (parent != null) { t._parent = parent; parent._children.Add(t); }
             else
             {
-                t._localPosition = position ?? srcRoot._transform.position;
-                t._localRotation = rotation ?? srcRoot._transform.rotation;
+                t._localPosition = srcRoot._transform.position;
+                t._localRotation = srcRoot._transform.rotation;
             }
             root.SetActive(srcRoot._activeSelf);
             return map[original];

@@ -7,7 +7,6 @@ namespace UnityEngine.Networking
     [AttributeUsage(AttributeTargets.Method)] public class ServerCallbackAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ClientRpcAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class CommandAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class SyncVarAttribute : Attribute { }
 
     /// <summary>The link between the server and a client; here only the host's own client.</summary>
     public class NetworkConnection { }
