@@ -9,11 +9,12 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    static readonly Vector3 PressPoint = new Vector3(540, 960, 0);   // where a drag presses: the screen centre
+    static readonly Vector3 PressPoint = new Vector3(540f, 960f, 0f);   // where a drag presses: the centre of a 1080x1920 screen
     static bool _held;
 
     public static int Main(string[] args)
     {
+        _held = false;
         int i = Array.IndexOf(args, "--prefs");
         PlayerPrefs.FilePath = i >= 0 && i + 1 < args.Length ? args[i + 1]
             : Environment.GetEnvironmentVariable("PREFS_PATH") ?? "prefs.json";
@@ -46,15 +47,13 @@ public static class Program
                 if (!_held) { Input.SetMouse(true, PressPoint); EngineHost.Step(); _held = true; }
                 Input.SetMouse(true, PressPoint + new Vector3(x, y, 0));
                 break;
-            case "release": Input.SetMouse(false, PressPoint); _held = false; break;
+            case "release": Input.SetMouse(false, Input.mousePosition); _held = false; break;
             case "wait" when w.Length == 2 && TryFloat(w[1], out x): EngineHost.Run(x); break;
             case "show":
                 foreach (var t in SceneOrder().SelectMany(g => g.GetComponents<UnityEngine.UI.Text>()))
                     if (t.enabled && t.gameObject.activeInHierarchy && !string.IsNullOrWhiteSpace(t.text))
                         Console.WriteLine("{0}: {1}", t.gameObject.name, t.text.Replace("\r", "").Replace("\n", " / "));
                 break;
-            case "dbg2": { var h = GameManager.Instance.CurrentHole; foreach (var fo in GameManager.Instance.DynamicallyFallingObjects) { var d = fo.transform.position - h.transform.position; d.y = 0; if (d.magnitude < 3) Console.WriteLine($"  {fo.name} {fo.transform.position} d={d.magnitude:0.00} layer={fo.gameObject.layer} kin={fo.GetComponent<Rigidbody>().isKinematic}"); } Console.WriteLine($"hole {h.transform.position} pts={h.Points}"); break; }
-            case "dbg": { var h = GameManager.Instance.CurrentHole; Console.WriteLine($"DBG t={Time.time} pos={h?.transform.position} size={h?.Size} pts={h?.Points} started={GameManager.Instance.HasGameStarted} falling={GameManager.Instance.DynamicallyFallingObjects.Count} holes={GameManager.Instance.Holes.Count}"); foreach (var o in GameManager.Instance.Holes) Console.WriteLine($"  {o.PlayerName} {o.transform.position} size={o.Size} dead={o.IsDead} bot={o.IsBot}"); break; }
             default: Console.WriteLine("unknown command: " + line); break;
         }
     }
@@ -70,7 +69,7 @@ public static class Program
     {
         int dot = target.LastIndexOf('.');
         string typeName = dot > 0 ? target.Substring(0, dot) : target, name = target.Substring(dot + 1);
-        var type = new[] { typeof(SceneBuilder).Assembly, typeof(GameManager).Assembly, typeof(GameObject).Assembly }
+        var type = new[] { typeof(GameManager).Assembly, typeof(GameObject).Assembly }
             .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
         var comp = type == null ? null : FindActive(type);
         if (comp == null) { Console.WriteLine("no active component " + typeName); return; }
@@ -108,7 +107,8 @@ public static class Program
         SceneOrder().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>())
             .FirstOrDefault(c => type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled));
 
-    /// <summary>Every live object, depth first from the roots in the order they were made.</summary>
+    /// <summary>The scene's objects, depth first from the roots the builder made, in order (objects spawned at the
+    /// root during play, such as holes and walkers, hold no UI and are left out).</summary>
     public static IEnumerable<GameObject> SceneOrder()
     {
         foreach (var root in SceneBuilder.Roots().ToList())

@@ -28,6 +28,7 @@ static class TestScene
     public static void NewProfile()
     {
         EngineHost.Reset();
+        GameAnalyticsSDK.GameAnalytics.DesignEvents.Clear();
         PrefsPath = Path.Combine(Path.GetTempPath(), "scene-test-" + Guid.NewGuid().ToString("N") + ".json");
         PlayerPrefs.FilePath = PrefsPath;
     }
@@ -49,7 +50,7 @@ static class TestScene
     public static string Start(params string[] commands)
     {
         EngineHost.Reset();
-        EngineHost.ThrowOnError = false;
+        EngineHost.ThrowOnError = true;
         VoodooSauce.ResetForTest();
         UnityEngine.Random.InitState(11);
         TextReader stdin = Console.In;

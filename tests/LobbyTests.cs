@@ -1,0 +1,163 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The lobby's jobs through the start: rank and menu, the bigger-start offer, skins, purchases,
+/// the test panel and the settings.
+/// </summary>
+public class LobbyTests
+{
+    [Fact]
+    public void LobbyShowsRankXpAndTheStoredCohortsMenu()
+    {
+        TestScene.NewProfile();
+        string control = TestScene.Start("show");
+        Assert.Contains("rankText: 1", control);
+        Assert.Contains("xpText: 0 / ", control);
+        Assert.Contains("PlaySolo: PLAY", control);
+        Assert.True(VoodooSauce.BannerShown);
+
+        TestScene.Start("tap DebugManager.EnableTestMode", "tap DebugManager.CALLBACK_EVENT_OnABTestGroupChanged 3");
+        Assert.Equal("BattleRoyaleOnly", PlayerPrefs.GetString("VoodooSauce_Cohort"));
+        string battleRoyaleOnly = TestScene.Start("show");
+        Assert.Contains("PlayBattleRoyale: PLAY BATTLE ROYALE", battleRoyaleOnly);
+        Assert.DoesNotContain("PlaySolo", battleRoyaleOnly);
+    }
+
+    [Fact]
+    public void BiggerStartOfferWaitsForAVideoAndNoStartsTheMatch()
+    {
+        TestScene.Load("RVBigger");
+        GameObject popup = TestScene.Find<UIRewardedVideo>().references.rvObject;
+
+        DebugManager.Instance.EnableTestMode();
+        HoleLobbyManager.Instance.CALLBACK_BUTTON_PlaySolo();
+        EngineHost.Run(0.5f);
+        Assert.True(popup.activeSelf);
+        TestScene.Find<UIRewardedVideo>().CALLBACK_BUTTON_OnYes();
+        EngineHost.Run(3f);
+        Assert.True(HoleLobbyManager.Instance.EnableBiggerStart);
+        Assert.True(GameManager.Instance.HasGameLoaded);
+
+        // With no video to show, Play starts at once; the popup, opened anyway, waits on Yes.
+        TestScene.Load("RVBigger");
+        HoleLobbyManager.Instance.CALLBACK_BUTTON_PlaySolo();
+        EngineHost.Run(3f);
+        Assert.True(GameManager.Instance.HasGameLoaded);
+
+        TestScene.Load("RVBigger");
+        popup = TestScene.Find<UIRewardedVideo>().references.rvObject;
+        TestScene.Find<UIRewardedVideo>().ShowRV();
+        EngineHost.Run(0.5f);
+        TestScene.Find<UIRewardedVideo>().CALLBACK_BUTTON_OnYes();
+        EngineHost.Run(0.5f);
+        Assert.True(popup.activeSelf);
+        Assert.False(GameManager.Instance.HasGameLoaded);
+
+        TestScene.Find<UIRewardedVideo>().CALLBACK_BUTTON_OnNo();
+        EngineHost.Run(3f);
+        Assert.False(popup.activeSelf);
+        Assert.False(HoleLobbyManager.Instance.EnableBiggerStart);
+        Assert.True(GameManager.Instance.HasGameLoaded);
+    }
+
+    [Fact]
+    public void LockedSkinIsRefusedAndAnUnlockedOneKeptAcrossARestart()
+    {
+        TestScene.NewProfile();
+        TestScene.Start("tap HoleLobbyManager.CALLBACK_BUTTON_ShowSkins", "tap ScrollSnap.MoveToIndex 2",
+            "tap UISkinList.CALLBACK_BUTTON_SelectSkin");
+        Assert.Equal(0, PlayerPrefs.GetInt("PlayerData_Skin", 0));
+
+        PlayerPrefs.SetString("PlayerData_SkinsUnlocked", "2");
+        PlayerPrefs.Save();
+        TestScene.Start("tap HoleLobbyManager.CALLBACK_BUTTON_ShowSkins", "tap ScrollSnap.MoveToIndex 2",
+            "tap UISkinList.CALLBACK_BUTTON_SelectSkin");
+        TestScene.Restart();
+        Assert.Equal(2, PlayerData.Instance.Skin);
+    }
+
+    [Fact]
+    public void PurchasesAnswerUnpaidAndAFailedStoreHidesTheButtons()
+    {
+        TestScene.Load();
+        foreach (UIInApp button in TestScene.Find<UIInApp>().transform.parent.GetComponentsInChildren<UIInApp>())
+        {
+            button.CALLBACK_BUTTON_Purchase();
+            Assert.False(button.references.loadingObject.activeSelf);
+            Assert.True(button.references.button.interactable);
+        }
+        Assert.False(AdManager.Instance.IsPremium());
+
+        VoodooSauce.FailInitializationForTest(UnityEngine.Purchasing.InitializationFailureReason.PurchasingUnavailable);
+        Assert.False(HoleLobbyManager.Instance.references.iapButtons.activeSelf);
+    }
+
+    [Fact]
+    public void TestPanelAddsXpToTheRankShownAndResetWipesTheProfile()
+    {
+        TestScene.Load();
+        DebugManager.Instance.EnableTestMode();
+        for (int i = 0; i < 3; i++) DebugManager.Instance.CALLBACK_BUTTON_AddXp();
+        Assert.Contains("xpText: 303 / ", TestScene.Shown());
+        Assert.Contains("rankText: " + PlayerManager.Instance.GetRank(303), TestScene.Shown());
+
+        DebugManager.Instance.CALLBACK_BUTTON_ResetGame();
+        EngineHost.Run(0.2f);
+        Assert.Equal(0, PlayerData.Instance.Xp);
+        Assert.Contains("xpText: 0 / ", TestScene.Shown());
+    }
+
+    [Fact]
+    public void VibrationsToggleIsSaved()
+    {
+        TestScene.Load();
+        HoleLobbyManager.Instance.CALLBACK_BUTTON_Settings();
+        TestScene.Find<UIVibrations>().CALLBACK_BUTTON_ToggleVibrations();
+        TestScene.Restart();
+        Assert.False(PlayerData.Instance.Vibrations);
+    }
+
+    [Fact]
+    public void ModeMenuFollowsTheFlagsPrecedence()
+    {
+        TestScene.Load();
+        HoleLobbyManager lobby = HoleLobbyManager.Instance;
+        HoleLobbyManager.EditorReferences menus = lobby.references;
+
+        lobby.EnableMenuWithSpeedRunMain = true;
+        lobby.InitializeABTests();
+        Assert.True(menus.menuSpeedRunMain.activeSelf);
+        Assert.False(menus.menuTimerMain.activeSelf);
+
+        lobby.EnableMenuWithBattleRoyaleMain = true;
+        lobby.InitializeABTests();
+        Assert.True(menus.menuBattleRoyaleMain.activeSelf);
+        Assert.False(menus.menuSpeedRunMain.activeSelf);
+
+        lobby.EnableSpeedRunOnly = true;
+        lobby.InitializeABTests();
+        Assert.True(menus.menuSpeedRunOnly.activeSelf);
+
+        lobby.EnableBattleRoyaleOnly = true;
+        lobby.InitializeABTests();
+        Assert.True(menus.menuBattleRoyaleOnly.activeSelf);
+        Assert.False(menus.menuSpeedRunOnly.activeSelf);
+    }
+
+    [Fact]
+    public void RankUpIsLoggedOnceAndNotForAFreshProfile()
+    {
+        TestScene.Load();
+        UIPlayerRank rank = HoleLobbyManager.Instance.playerRank;
+        int second = PlayerManager.Instance.RankInfos[1].requiredXp;
+        Assert.DoesNotContain(GameAnalyticsSDK.GameAnalytics.DesignEvents, e => e.Key.StartsWith("Rank:"));
+
+        PlayerData.Instance.Xp = second;
+        PlayerData.Instance.SaveData();
+        rank.UpdateXp(second);
+        rank.UpdateXp(second);
+        TestScene.Restart();
+        Assert.Single(GameAnalyticsSDK.GameAnalytics.DesignEvents, e => e.Key == "Rank:2");
+    }
+}
