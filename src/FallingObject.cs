@@ -100,6 +100,12 @@ public partial class FallingObject : MonoBehaviour
         }
 	}
 
+    private void OnEnable()
+    {
+        // A pooled object handed out again after it was swallowed comes back eatable.
+        if (_isDestroyed) Respawn();
+    }
+
     private void OnDestroy()
     {
         _baseMaterials.Clear();

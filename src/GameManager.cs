@@ -304,6 +304,7 @@ public class GameManager : MonoBehaviour
         if (_isLeaving)
             return;
         _isLeaving = true;
+        AdManager.Instance.ShowRater();
 
         if (AdManager.Instance.IsInterstitialAvailable() && !AdManager.Instance.IsPremium())
             AdManager.Instance.ShowFS(StopHost);

@@ -37,7 +37,8 @@ public class LobbyTests
         TestScene.Find<UIRewardedVideo>().CALLBACK_BUTTON_OnYes();
         EngineHost.Run(3f);
         Assert.True(HoleLobbyManager.Instance.EnableBiggerStart);
-        Assert.True(GameManager.Instance.HasGameLoaded);
+        EngineHost.Run(4f);
+        Assert.True(GameManager.Instance.CurrentHole.Size > 1);
 
         // With no video to show, Play starts at once; the popup, opened anyway, waits on Yes.
         TestScene.Load("RVBigger");
