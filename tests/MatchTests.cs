@@ -62,20 +62,10 @@ public class MatchTests
         Assert.Single(GameManager.Instance.Holes);
     }
 
-    /// <summary>The scene loaded and a match of that mode started from the lobby's button.</summary>
-    static Hole Play(System.Action<HoleLobbyManager> button)
-    {
-        TestScene.Load();
-        button(HoleLobbyManager.Instance);
-        EngineHost.Run(6f);
-        Assert.True(GameManager.Instance.HasGameStarted);
-        return GameManager.Instance.CurrentHole;
-    }
-
     [Fact]
     public void HoleLevelsUpWhenItsXpReachesTheTable()
     {
-        Hole hole = Play(l => l.CALLBACK_BUTTON_PlayMultiplayer());
+        Hole hole = TestScene.Play(l => l.CALLBACK_BUTTON_PlayMultiplayer());
         float width = hole.references.contentTransform.localScale.x;
 
         hole.AddXp(Formulas.GetXpRequiredToLevelUp(1) - 1);
@@ -88,7 +78,7 @@ public class MatchTests
     [Fact]
     public void OnlyObjectsSmallEnoughAndOverTheHoleFallIn()
     {
-        Hole hole = Play(l => l.CALLBACK_BUTTON_PlayMultiplayer());
+        Hole hole = TestScene.Play(l => l.CALLBACK_BUTTON_PlayMultiplayer());
         var city = GameManager.Instance.DynamicallyFallingObjects;
         FallingObject small = city.First(fo => fo.SizeRequired == 1 && fo.GetComponent<Rigidbody>() && !fo.GetComponent<Rigidbody>().isKinematic);
         FallingObject big = city.First(fo => fo.SizeRequired > 1 && fo.GetComponent<Rigidbody>() && !fo.GetComponent<Rigidbody>().isKinematic);
@@ -108,7 +98,7 @@ public class MatchTests
     [Fact]
     public void HoleIsEatenOnlyWhenInsideABiggerOne()
     {
-        Hole player = Play(l => l.CALLBACK_BUTTON_PlaySolo());
+        Hole player = TestScene.Play(l => l.CALLBACK_BUTTON_PlaySolo());
         Hole bot = GameManager.Instance.Holes.First(h => h.IsBot);
         foreach (Hole h in GameManager.Instance.Holes) if (h.IsBot) h.GetComponent<BotHole>().enabled = false;
 
@@ -131,14 +121,14 @@ public class MatchTests
     [Fact]
     public void EatenHoleRespawnsInTimerModesAndIsOutInBattleRoyale()
     {
-        Hole player = Play(l => l.CALLBACK_BUTTON_PlaySolo());
+        Hole player = TestScene.Play(l => l.CALLBACK_BUTTON_PlaySolo());
         Hole bot = GameManager.Instance.Holes.First(h => h.IsBot);
         bot.SetEatenBy(player);
         Assert.True(bot.IsDead);
         EngineHost.Run(4f);
         Assert.False(bot.IsDead);
 
-        player = Play(l => l.CALLBACK_BUTTON_PlayBattleRoyale());
+        player = TestScene.Play(l => l.CALLBACK_BUTTON_PlayBattleRoyale());
         bot = GameManager.Instance.Holes.First(h => h.IsBot);
         int alive = GameManager.Instance.AliveCount;
         bot.SetEatenBy(player);
@@ -151,7 +141,7 @@ public class MatchTests
     [Fact]
     public void BattleRoyaleEndsWhenOneHoleIsLeft()
     {
-        Hole player = Play(l => l.CALLBACK_BUTTON_PlayBattleRoyale());
+        Hole player = TestScene.Play(l => l.CALLBACK_BUTTON_PlayBattleRoyale());
         foreach (Hole bot in GameManager.Instance.Holes.Where(h => h.IsBot).ToList())
             bot.SetEatenBy(player);
         EngineHost.Run(2f);

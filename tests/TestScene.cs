@@ -84,4 +84,14 @@ static class TestScene
             .Where(t => t.enabled && !string.IsNullOrEmpty(t.text))
             .Select(t => t.gameObject.name + ": " + t.text));
     }
+
+    /// <summary>A fresh scene and a match of that mode started from the lobby's button.</summary>
+    public static Hole Play(Action<HoleLobbyManager> button)
+    {
+        Load();
+        button(HoleLobbyManager.Instance);
+        EngineHost.Run(6f);
+        Assert.True(GameManager.Instance.HasGameStarted);
+        return GameManager.Instance.CurrentHole;
+    }
 }
