@@ -1,4 +1,4 @@
-// Stand-in for the publisher SDK (VoodooSauce: ads, analytics, A/B cohorts, purchases): no ad network, purchases answered unpaid, analytics kept in memory.
+// Stand-in for the publisher SDK (ads, analytics, A/B cohorts, purchases): no ad network, purchases answered unpaid, analytics kept in memory.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
