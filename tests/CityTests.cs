@@ -136,4 +136,30 @@ public class CityTests
         Assert.Equal(2, AchievementManager.instance.GetData(AchievementKeys.People));
         Assert.Equal(1, AchievementManager.instance.GetData(AchievementKeys.PEOPLE_COP));
     }
+
+    [Fact]
+    public void CameraFollowsZoomsGraysWhenEatenAndFadesPropsInTheWay()
+    {
+        Hole player = Play(1);
+        Transform camera = Camera.main.transform;
+        EngineHost.Run(2f);
+        FallingObject tower = GameManager.Instance.DynamicallyFallingObjects.OrderByDescending(fo => fo.GetComponent<BoxCollider>().size.y).First();
+        Vector3 between = player.transform.position + (camera.position - player.transform.position) * 0.5f;
+        tower.transform.position = new Vector3(between.x, tower.transform.position.y, between.z);
+        EngineHost.Step();
+        Assert.True(tower.IsTransparent);
+        tower.transform.position += new Vector3(30, 0, 30);
+        EngineHost.Step();
+        Assert.False(tower.IsTransparent);
+
+        float near = Vector3.Distance(camera.position, player.transform.position);
+        for (int i = 0; i < 10; i++) player.CallCmdIncreaseSize();
+        EngineHost.Run(3f);
+        Assert.True(Vector3.Distance(camera.position, player.transform.position) > 2 * near);
+
+        player.SetEatenBy(GameManager.Instance.Holes.First(h => h.IsBot));
+        EngineHost.Run(0.5f);
+        Assert.True(CameraManager.Instance.grayscale.enabled);
+        Assert.Equal(1f, CameraManager.Instance.grayscale.Amount, 2);
+    }
 }

@@ -161,4 +161,19 @@ public class LobbyTests
         TestScene.Restart();
         Assert.Single(GameAnalyticsSDK.GameAnalytics.DesignEvents, e => e.Key == "Rank:2");
     }
+
+    [Fact]
+    public void DailyCheckCountsADayOnlyAfterADayAway()
+    {
+        TestScene.Load();
+        PlayerPrefs.SetString(PassiveDailyCheck.PLAYER_PREFS_LAST_CONNECTION, System.DateTime.UtcNow.AddHours(-20).ToString());
+        PlayerPrefs.Save();
+        TestScene.Restart();
+        Assert.Equal(0, PlayerPrefs.GetInt(AchievementKeys.DaysPlayed.ToString(), 0));
+
+        PlayerPrefs.SetString(PassiveDailyCheck.PLAYER_PREFS_LAST_CONNECTION, System.DateTime.UtcNow.AddDays(-2).ToString());
+        PlayerPrefs.Save();
+        TestScene.Restart();
+        Assert.Equal(1, PlayerPrefs.GetInt(AchievementKeys.DaysPlayed.ToString(), 0));
+    }
 }
