@@ -90,6 +90,9 @@ public class LobbyTests
         }
         Assert.False(AdManager.Instance.IsPremium());
 
+        VoodooSauce.CompletePurchaseForTest(IAPManager.NO_ADS_ID);
+        Assert.True(AdManager.Instance.IsPremium());
+
         VoodooSauce.FailInitializationForTest(UnityEngine.Purchasing.InitializationFailureReason.PurchasingUnavailable);
         Assert.False(HoleLobbyManager.Instance.references.iapButtons.activeSelf);
     }

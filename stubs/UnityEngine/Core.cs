@@ -146,7 +146,6 @@ namespace UnityEngine
         }
 
         /// <summary>Every GameObject not destroyed, active or not (a snapshot; for the physics code).</summary>
-        internal static IEnumerable<GameObject> AllLive => EngineCore.Objects.FindAll(g => !g._destroyed);
 
         /// <summary>Calls a message (found by name, zero or one parameter) on this object's enabled behaviours.</summary>
         internal void SendMessageInternal(string message, object arg)

@@ -56,13 +56,6 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        /// <summary>Calls a message (e.g. OnApplicationFocus(bool)) on every enabled behaviour of an active object.</summary>
-        public static void SendToAll(string message, object arg)
-        {
-            foreach (var b in EngineCore.Behaviours.ToArray())
-                if (b._live && !b._destroyed) EngineCore.Call(b, message, arg);
-        }
-
         /// <summary>
         /// For tests: destroys every object (kept ones too; their OnDisable/OnDestroy run, errors only printed),
         /// clock back to 0, pending invokes, coroutines, destroys and scene loads dropped, input cleared.

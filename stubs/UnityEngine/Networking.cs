@@ -35,7 +35,6 @@ namespace UnityEngine.Networking
     public class NetworkBehaviour : MonoBehaviour
     {
         [field: NonSerialized] public bool isLocalPlayer { get; internal set; }
-        public bool isServer => NetworkServer.active;
     }
 
     public class NetworkManager : MonoBehaviour

@@ -48,7 +48,6 @@ namespace UnityEngine
     {
         public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1f;
         [field: NonSerialized] public Vector3 velocity { get; set; }
         [field: NonSerialized] public Vector3 angularVelocity { get; set; }   // kept, not integrated (colliders ignore rotation)
         [NonSerialized] internal float _dy, _push;                            // this frame's vertical move and rest correction
@@ -98,7 +97,6 @@ namespace UnityEngine
             _ignore[layer1 & 31, layer2 & 31] = ignore;
             _ignore[layer2 & 31, layer1 & 31] = ignore;
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => _ignore[layer1 & 31, layer2 & 31];
 
         static bool Live(Collider c) => c != null && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy;
 

@@ -16,7 +16,6 @@ namespace UnityEngine
         }
 
         public void SetColor(string property, Color value) { _colors[property] = value; }
-        public Color GetColor(string property) { return _colors.TryGetValue(property, out var c) ? c : Color.white; }
     }
 
     /// <summary>Per-renderer overrides that leave the shared material alone.</summary>
@@ -25,7 +24,6 @@ namespace UnityEngine
         internal readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         public void SetColor(string property, Color value) { colors[property] = value; }
-        public Color GetColor(string property) { return colors.TryGetValue(property, out var c) ? c : Color.white; }
     }
 
     public class Renderer : Component
@@ -102,6 +100,5 @@ namespace UnityEngine
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) { _bools[name] = value; }
-        public bool GetBool(string name) { return _bools.TryGetValue(name, out var b) && b; }
     }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
         public static void SetMouse(bool held, Vector3 position) { _held = held; mousePosition = position; }
         public static bool GetMouseButton(int button) => button == 0 && _held;
         public static bool GetMouseButtonDown(int button) => button == 0 && _down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && _up;
 
         internal static void NewFrame() { _down = _held && !_prevHeld; _up = !_held && _prevHeld; _prevHeld = _held; }
         internal static void Reset() { _held = _prevHeld = _down = _up = false; mousePosition = Vector3.zero; }
@@ -117,7 +116,6 @@ namespace UnityEngine
         }
 
         /// <summary>Forgets memory; the next access re-reads the file.</summary>
-        public static void Reload() => _store = null;
 
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
