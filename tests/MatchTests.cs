@@ -172,4 +172,20 @@ public class MatchTests
         UIManager.Instance.CALLBACK_BUTTON_OnTakeEndGameRV();
         Assert.True(PlayerData.Instance.Xp > reward);
     }
+
+    [Fact]
+    public void HomeButtonOffersQuitOutsideMultiplayer()
+    {
+        TestScene.Play(l => l.CALLBACK_BUTTON_PlayMultiplayer());
+        Assert.False(UIManager.Instance.references.homeButton.activeSelf);
+
+        TestScene.Play(l => l.CALLBACK_BUTTON_PlaySolo());
+        Assert.True(UIManager.Instance.references.homeButton.activeSelf);
+        UIManager.Instance.CALLBACK_BUTTON_OnClickHome();
+        Assert.True(UIManager.Instance.references.homeQuitPanel.gameObject.activeSelf);
+        UIManager.Instance.CALLBACK_BUTTON_OnQuitGame();
+        EngineHost.Run(0.5f);
+        Assert.False(GameManager.Instance.HasGameLoaded);
+        Assert.Contains("PlaySolo: PLAY", TestScene.Shown());
+    }
 }
