@@ -27,7 +27,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InBack, OutBack }
+    public enum Ease { Linear, InOutSine, OutQuad, InBack, OutBack }
 
     public enum LoopType { Restart, Yoyo }
 
@@ -102,12 +102,8 @@ namespace DG.Tweening
             const float s = 1.70158f;
             switch (e)
             {
-                case Ease.InSine: return 1f - (float)Math.Cos(k * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(k * Math.PI / 2);
                 case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * k) - 1f);
-                case Ease.InQuad: return k * k;
                 case Ease.OutQuad: return k * (2f - k);
-                case Ease.InOutQuad: return k < 0.5f ? 2f * k * k : -1f + (4f - 2f * k) * k;
                 case Ease.InBack: return k * k * ((s + 1f) * k - s);
                 case Ease.OutBack: k -= 1f; return k * k * ((s + 1f) * k + s) + 1f;
                 default: return k;

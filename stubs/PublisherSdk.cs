@@ -26,7 +26,6 @@ public static class VoodooSauce
 {
     private const string PrefsCohort = "VoodooSauce_Cohort";
     private static IPurchaseDelegate _purchaseDelegate;
-    private static InitializationFailureReason? _initFailure;
     private static bool _premium;
 
     /// <summary>Analytics calls, in order, e.g. "GameStarted", "GameFinished:true:42", "Custom:GameStart:Solo".</summary>
@@ -65,12 +64,11 @@ public static class VoodooSauce
     public static void TrackCustomEvent(string eventName) { Events.Add("Custom:" + eventName); }
 
     // Purchases: the store initializes with nothing for sale, and every purchase is answered unpaid.
-    /// <summary>Answers at once: OnInitializeSuccess, or OnInitializeFailure when a test asked for it.</summary>
+    /// <summary>Answers at once: the store is initialized (with nothing for sale).</summary>
     public static void RegisterPurchaseDelegate(IPurchaseDelegate purchaseDelegate)
     {
         _purchaseDelegate = purchaseDelegate;
-        if (_initFailure.HasValue) purchaseDelegate.OnInitializeFailure(_initFailure.Value);
-        else purchaseDelegate.OnInitializeSuccess();
+        purchaseDelegate.OnInitializeSuccess();
     }
 
     public static void Purchase(string productId)
@@ -87,18 +85,13 @@ public static class VoodooSauce
     /// <summary>Reports a completed purchase, as a paid store would.</summary>
     public static void CompletePurchaseForTest(string productId) { _purchaseDelegate?.OnPurchaseComplete(productId); }
 
-    /// <summary>Makes store initialization fail: reported now to a registered delegate, and to later registrations.</summary>
-    public static void FailInitializationForTest(InitializationFailureReason reason)
-    {
-        _initFailure = reason;
-        _purchaseDelegate?.OnInitializeFailure(reason);
-    }
+    /// <summary>Reports a failed store initialization to the registered delegate.</summary>
+    public static void FailInitializationForTest(InitializationFailureReason reason) { _purchaseDelegate?.OnInitializeFailure(reason); }
 
-    /// <summary>Forgets the delegate, premium, banner, events and any requested init failure (RestoreProductId is kept).</summary>
+    /// <summary>Forgets the delegate, premium, banner and events (RestoreProductId is kept).</summary>
     public static void ResetForTest()
     {
         _purchaseDelegate = null;
-        _initFailure = null;
         _premium = false;
         BannerShown = false;
         Events.Clear();

@@ -232,7 +232,7 @@ namespace UnityEngine
                     CollectTree(go, tree, true);
                     foreach (var g in tree)
                         foreach (var c in g._components.ToArray())
-                            if (c is MonoBehaviour b && b._live) { b._live = false; Call(b, "OnDisable"); }
+                            if (c is MonoBehaviour b) Sleep(b);
                     foreach (var g in tree)
                         foreach (var c in g._components.ToArray())
                             if (c is MonoBehaviour b && b._awoken && !b._destroyed) Call(b, "OnDestroy");
@@ -244,13 +244,10 @@ namespace UnityEngine
                     go._transform._parent?._children.Remove(go._transform);
                     go._transform._parent = null;
                     break;
-                case Transform _:
-                    Debug.LogError("Can't destroy a Transform; destroy its GameObject instead.");
-                    break;
                 case Component component:
                     if (component is MonoBehaviour mb)
                     {
-                        if (mb._live) { mb._live = false; Call(mb, "OnDisable"); }
+                        Sleep(mb);
                         if (mb._awoken) Call(mb, "OnDestroy");
                     }
                     component._destroyed = true;

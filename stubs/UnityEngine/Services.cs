@@ -26,10 +26,10 @@ namespace UnityEngine
         internal static void Reset() { _time = 0; time = deltaTime = 0f; frameCount = 0; }
     }
 
-    /// <summary>The pointer, set by the host. Down/Up are true during the one frame after the change.</summary>
+    /// <summary>The pointer, set by the host. Down is true during the one frame after the press.</summary>
     public static class Input
     {
-        static bool _held, _prevHeld, _down, _up;
+        static bool _held, _prevHeld, _down;
         public static Vector3 mousePosition { get; private set; }
 
         /// <summary>Host setter: pointer held or not, at a screen position.</summary>
@@ -37,8 +37,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && _held;
         public static bool GetMouseButtonDown(int button) => button == 0 && _down;
 
-        internal static void NewFrame() { _down = _held && !_prevHeld; _up = !_held && _prevHeld; _prevHeld = _held; }
-        internal static void Reset() { _held = _prevHeld = _down = _up = false; mousePosition = Vector3.zero; }
+        internal static void NewFrame() { _down = _held && !_prevHeld; _prevHeld = _held; }
+        internal static void Reset() { _held = _prevHeld = _down = false; mousePosition = Vector3.zero; }
     }
 
     /// <summary>Console output; silent unless the environment variable ENGINE_LOG is set (then to stderr), so stdout stays the game's.</summary>
@@ -114,8 +114,6 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogWarning($"PlayerPrefs: unreadable {_path}: {e.Message}"); }
             return new Store();
         }
-
-        /// <summary>Forgets memory; the next access re-reads the file.</summary>
 
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
