@@ -43,11 +43,11 @@ public class GameManager : MonoBehaviour
 
     private List<Hole> _holes = new List<Hole>();
     private List<FallingObject> _fallingObjects = new List<FallingObject>();
-    private Dictionary<FallingObject, Hole> _swallowedBy = new Dictionary<FallingObject, Hole>();
     /// <summary>
-    /// x and z: offset from the hole's centre when made fallable; y: the height it had then.
+    /// The hole each fallable object is over, with its offset: x and z from the hole's centre when
+    /// made fallable, y the height it had then.
     /// </summary>
-    private Dictionary<FallingObject, Vector3> _swallowOffset = new Dictionary<FallingObject, Vector3>();
+    private Dictionary<FallingObject, (Hole hole, Vector3 offset)> _swallowedBy = new Dictionary<FallingObject, (Hole hole, Vector3 offset)>();
     private float _startTime;
     private int _cityObjectCount;
     private bool _isLeaving;
@@ -101,10 +101,10 @@ public class GameManager : MonoBehaviour
                 continue;
             }
 
-            Hole hole;
-            if (_swallowedBy.TryGetValue(fo, out hole))
+            if (_swallowedBy.TryGetValue(fo, out var swallowed))
             {
-                Vector3 offset = _swallowOffset[fo];
+                Hole hole = swallowed.hole;
+                Vector3 offset = swallowed.offset;
                 if (p.y < offset.y - FALL_COMMIT_DROP)
                 {
                     if (!hole.IsDead)
@@ -208,7 +208,6 @@ public class GameManager : MonoBehaviour
     {
         _fallingObjects.Remove(fo);
         _swallowedBy.Remove(fo);
-        _swallowOffset.Remove(fo);
     }
 
     /// <summary>
@@ -218,7 +217,7 @@ public class GameManager : MonoBehaviour
     {
         foreach (var pair in _swallowedBy)
         {
-            if (pair.Value == hole && pair.Key.objectType == type)
+            if (pair.Value.hole == hole && pair.Key.objectType == type)
                 return pair.Key;
         }
         return null;
@@ -352,13 +351,11 @@ public class GameManager : MonoBehaviour
         if (hole)
         {
             Vector3 p = fo.CachedTransform.position, d = p - hole.transform.position;
-            _swallowedBy[fo] = hole;
-            _swallowOffset[fo] = new Vector3(d.x, p.y, d.z);
+            _swallowedBy[fo] = (hole, new Vector3(d.x, p.y, d.z));
         }
         else
         {
             _swallowedBy.Remove(fo);
-            _swallowOffset.Remove(fo);
         }
 
         // "Falling" ignores the ground, so the body drops into the pipe.
