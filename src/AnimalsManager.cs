@@ -88,6 +88,8 @@ public class AnimalsManager : MonoBehaviour {
 
     public void OnCaptureAnimal(Animal a)
     {
+        // Announced before the count is written, so the skin it unlocks is queued behind this banner.
+        HoleLobbyManager.Instance.skinNotification.ShowAnimalNotification(a.references.type);
         a.AddCaptured();
 
         var captured = 0;

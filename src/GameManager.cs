@@ -38,16 +38,26 @@ public class GameManager : MonoBehaviour
         public float mapHalfSize = 50f;
     }
 
+    /// <summary>
+    /// The hole a fallable object is over, with its offset: x and z from the hole's centre when
+    /// made fallable, y the height it had then.
+    /// </summary>
+    private struct Swallowed
+    {
+        public Hole hole;
+        public Vector3 offset;
+    }
+
     [SerializeField]
     public EditorReferences references = new EditorReferences();
 
     private List<Hole> _holes = new List<Hole>();
     private List<FallingObject> _fallingObjects = new List<FallingObject>();
-    /// <summary>
-    /// The hole each fallable object is over, with its offset: x and z from the hole's centre when
-    /// made fallable, y the height it had then.
-    /// </summary>
-    private Dictionary<FallingObject, (Hole hole, Vector3 offset)> _swallowedBy = new Dictionary<FallingObject, (Hole hole, Vector3 offset)>();
+    private Dictionary<FallingObject, Swallowed> _swallowedBy = new Dictionary<FallingObject, Swallowed>();
+    private Hole _currentHole;
+    private bool _hasGameLoaded;
+    private bool _hasGameStarted;
+    private bool _hasGameEnded;
     private float _startTime;
     private int _cityObjectCount;
     private bool _isLeaving;
@@ -60,12 +70,12 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// The local player's hole; set by the hole itself.
     /// </summary>
-    public Hole CurrentHole { get; set; }
+    public Hole CurrentHole { get { return _currentHole; } set { _currentHole = value; } }
     public int PlayerCount { get { return _holes.FindAll(h => !h.IsBot).Count; } }
     public int AliveCount { get { return _holes.FindAll(h => !h.IsDead).Count; } }
-    public bool HasGameLoaded { get; private set; }
-    public bool HasGameStarted { get; private set; }
-    public bool HasGameEnded { get; private set; }
+    public bool HasGameLoaded { get { return _hasGameLoaded; } }
+    public bool HasGameStarted { get { return _hasGameStarted; } }
+    public bool HasGameEnded { get { return _hasGameEnded; } }
 
     /// <summary>
     /// Share of the falling objects present at the start that are gone, 0 to 1.
@@ -101,7 +111,8 @@ public class GameManager : MonoBehaviour
                 continue;
             }
 
-            if (_swallowedBy.TryGetValue(fo, out var swallowed))
+            Swallowed swallowed;
+            if (_swallowedBy.TryGetValue(fo, out swallowed))
             {
                 Hole hole = swallowed.hole;
                 Vector3 offset = swallowed.offset;
@@ -150,7 +161,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void StartGame()
     {
-        HasGameStarted = true;
+        _hasGameStarted = true;
         _startTime = Time.time;
         _cityObjectCount = _fallingObjects.Count;
 
@@ -211,19 +222,6 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// An object of that type falling into that hole, or null.
-    /// </summary>
-    public FallingObject GetSwallowedObject(Hole hole, FallingObject.FallingObjectType type)
-    {
-        foreach (var pair in _swallowedBy)
-        {
-            if (pair.Value.hole == hole && pair.Key.objectType == type)
-                return pair.Key;
-        }
-        return null;
-    }
-
-    /// <summary>
     /// 0 for the first: the number of holes with more points.
     /// </summary>
     public int GetRank(Hole hole)
@@ -247,7 +245,7 @@ public class GameManager : MonoBehaviour
         if (!HasGameStarted || HasGameEnded)
             return;
 
-        HasGameEnded = true;
+        _hasGameEnded = true;
         int time = NetworkGameManager.Instance.EndGame();
         Hole hole = CurrentHole;
 
@@ -283,7 +281,7 @@ public class GameManager : MonoBehaviour
         if (!HasGameStarted || HasGameEnded)
             return;
 
-        HasGameEnded = true;
+        _hasGameEnded = true;
         NetworkGameManager.Instance.EndGame();
 
         float ratio = SpeedRunRatio;
@@ -330,7 +328,7 @@ public class GameManager : MonoBehaviour
         }
 
         UIManager.Instance.UpdateLoading(1f);
-        HasGameLoaded = true;
+        _hasGameLoaded = true;
         if (CurrentHole)
             CurrentHole.IsReady = true;
     }
@@ -351,7 +349,7 @@ public class GameManager : MonoBehaviour
         if (hole)
         {
             Vector3 p = fo.CachedTransform.position, d = p - hole.transform.position;
-            _swallowedBy[fo] = (hole, new Vector3(d.x, p.y, d.z));
+            _swallowedBy[fo] = new Swallowed { hole = hole, offset = new Vector3(d.x, p.y, d.z) };
         }
         else
         {

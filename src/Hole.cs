@@ -51,19 +51,29 @@ public class Hole : NetworkBehaviour
     private int _spawnGroup;
     private Vector3 _pressPosition;
     private HashSet<Hole> _arrowheads = new HashSet<Hole>();
+    private SkinParameters _skinParameters;
+    private string _playerName;
+    private int _points;
+    private int _kills;
+    private int _size = 1;
+    private float _speed = 1f;
+    private bool _isBot;
+    private bool _isDead;
+    private bool _isReady;
+    private Hole _eatenBy;
 
-    public SkinParameters Skin { get; private set; }
-    public string PlayerName { get; set; }
+    public SkinParameters Skin { get { return _skinParameters; } }
+    public string PlayerName { get { return _playerName; } set { _playerName = value; } }
     public Color HoleColor { get { return Skin.mainColor; } }
     public Color HoleShadowColor { get { return Skin.shadowColor; } }
-    public int Points { get; private set; }
-    public int Kills { get; private set; }
-    public int Size { get; private set; } = 1;
-    public float Speed { get; private set; } = 1f;
-    public bool IsBot { get; set; }
-    public bool IsDead { get; private set; }
-    public bool IsReady { get; set; }
-    public Hole EatenBy { get; private set; }
+    public int Points { get { return _points; } }
+    public int Kills { get { return _kills; } }
+    public int Size { get { return _size; } }
+    public float Speed { get { return _speed; } }
+    public bool IsBot { get { return _isBot; } set { _isBot = value; } }
+    public bool IsDead { get { return _isDead; } }
+    public bool IsReady { get { return _isReady; } set { _isReady = value; } }
+    public Hole EatenBy { get { return _eatenBy; } }
 
     #region MONO
 
@@ -82,12 +92,12 @@ public class Hole : NetworkBehaviour
             PlayerName = LocalizationManager.GetTranslation("TXT_GAME_YOU");
             SetSkin(SkinManager.Instance.GetSkinWithIndex(PlayerData.Instance.Skin));
             if (HoleLobbyManager.Instance.EnableBiggerStart) _startSize = BIGGER_START_SIZE;
-            if (HoleLobbyManager.Instance.EnableMovementSpeed) Speed *= MOVEMENT_SPEED_BONUS;
+            if (HoleLobbyManager.Instance.EnableMovementSpeed) _speed *= MOVEMENT_SPEED_BONUS;
             IsReady = GameManager.Instance.HasGameLoaded;
         }
         else IsReady = true;
 
-        Size = _startSize;
+        _size = _startSize;
         ApplySize();
     }
 
@@ -143,7 +153,7 @@ public class Hole : NetworkBehaviour
     /// </summary>
     public void SetSkin(SkinParameters skin)
     {
-        Skin = skin;
+        _skinParameters = skin;
         _skin = Instantiate(skin.skinPrefab, references.skinParent);
         // HoleSkin takes its parent as the transform to turn only in its Start; set now so it can
         // be turned at once.
@@ -188,7 +198,7 @@ public class Hole : NetworkBehaviour
         if (GameManager.Instance.HasGameEnded)
             return;
 
-        Points += points;
+        _points += points;
         if (isLocalPlayer)
             UIManager.Instance.AddPoints(points);
         UIManager.Instance.UpdatePoints();
@@ -216,8 +226,8 @@ public class Hole : NetworkBehaviour
             return;
 
         int points = Formulas.GetXpByEatingPlayer(eaten.Size) * count;
-        Kills += count;
-        Points += points;
+        _kills += count;
+        _points += points;
         AddXp(points);
 
         if (isLocalPlayer)
@@ -234,7 +244,7 @@ public class Hole : NetworkBehaviour
     /// </summary>
     public void SetEatenBy(Hole killer)
     {
-        EatenBy = killer;
+        _eatenBy = killer;
         SetDead(true);
         if (isLocalPlayer)
             CameraManager.Instance.ToggleGrayscale(true);
@@ -259,7 +269,7 @@ public class Hole : NetworkBehaviour
 
     /// <summary>
     /// Counts the local player's captures for the achievements, by the type's and each tag's
-    /// AchievementKeys name, and announces a captured animal.
+    /// AchievementKeys name.
     /// </summary>
     public void OnCaptureObjectWithType(FallingObject.FallingObjectType type, string[] tags)
     {
@@ -271,13 +281,6 @@ public class Hole : NetworkBehaviour
         {
             foreach (string objectTag in tags)
                 IncrementAchievement(objectTag);
-        }
-
-        if (type == FallingObject.FallingObjectType.Animal)
-        {
-            FallingObject animal = GameManager.Instance.GetSwallowedObject(this, type);
-            if (animal)
-                HoleLobbyManager.Instance.skinNotification.ShowAnimalNotification(animal.CachedTransform.parent.GetComponent<Animal>().references.type);
         }
     }
 
@@ -342,7 +345,7 @@ public class Hole : NetworkBehaviour
     /// </summary>
     public void CallCmdIncreaseSpeed()
     {
-        Speed += SPEED_STEP;
+        _speed += SPEED_STEP;
     }
 
     #endregion
@@ -360,7 +363,7 @@ public class Hole : NetworkBehaviour
 
     private void LevelUp()
     {
-        Size++;
+        _size++;
         ApplySize();
         if (isLocalPlayer)
             UIManager.Instance.LevelUp(HoleColor, Size >= SIZE_MAX);
@@ -381,7 +384,7 @@ public class Hole : NetworkBehaviour
 
     private void SetDead(bool dead)
     {
-        IsDead = dead;
+        _isDead = dead;
         references.contentTransform.gameObject.SetActive(!dead);
         references.skinParent.gameObject.SetActive(!dead);
         if (dead) _skin.StopFX();
@@ -409,7 +412,7 @@ public class Hole : NetworkBehaviour
 
         Transform[] positions = Map.Instance.references.spawnPoints[_spawnGroup].references.spawnPosition;
         MoveTo(positions[Random.Range(0, positions.Length)].position);
-        Size = _startSize;
+        _size = _startSize;
         _xp = 0;
         ApplySize();
         SetDead(false);

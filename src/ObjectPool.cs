@@ -23,8 +23,6 @@ public class ObjectPool : MonoBehaviour
     /// </summary>
     public GameObject GetNext()
     {
-        _objects.RemoveAll(o => o == null);
-
         GameObject next = _objects.Find(o => !o.activeSelf);
         if (next == null)
         {

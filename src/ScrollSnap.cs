@@ -5,15 +5,17 @@ using UnityEngine;
 /// </summary>
 public class ScrollSnap : MonoBehaviour {
 
+    private int _currentIndex;
+
     /// <summary>
     /// The sibling index of the child the list is snapped to.
     /// </summary>
-    public int CurrentIndex { get; private set; }
+    public int CurrentIndex { get { return _currentIndex; } }
 
     /// <summary>
-    /// Snaps to a child; the index is clamped to the children there are.
+    /// Snaps to a child.
     /// </summary>
     public void MoveToIndex(int index) {
-        CurrentIndex = Mathf.Clamp(index, 0, transform.childCount - 1);
+        _currentIndex = index;
     }
 }

@@ -64,7 +64,7 @@ public class CityTests
     }
 
     [Fact]
-    public void CapturedAnimalIsCountedAnnouncedAndNotDrawnAgain()
+    public void CapturedAnimalIsCountedAnnouncedBeforeItsSkinAndNotDrawnAgain()
     {
         Hole player = Play(5);
         FallingObject body = GameManager.Instance.DynamicallyFallingObjects.First(fo => fo.objectType == Kind.Animal);
@@ -74,6 +74,8 @@ public class CityTests
 
         Assert.Equal(1, AchievementManager.instance.GetData(AchievementKeys.Zoo));
         Assert.Contains(LocalizationManager.GetTranslation(type), TestScene.Shown());
+        EngineHost.Run(2.5f);   // the zoo skin's unlock is queued behind the animal banner
+        Assert.Contains("unlockConditionText: " + LocalizationManager.GetTranslation("TXT_ACH_ZOO").Replace("{X}", " 1"), TestScene.Shown());
         int captured = Array.FindIndex(AnimalsManager.Instance.references.animalPrefabs, a => a.references.type == type);
         for (int i = 0; i < 10; i++)
             Assert.NotEqual(captured, AnimalsManager.Instance.GetRandomAnimal().animalIndex);
