@@ -64,15 +64,15 @@ public static class Program
         for (int f = 0; f < 5; f++) EngineHost.Step();
     }
 
-    /// <summary>A button press: the public method on the first active, enabled component of that type.</summary>
+    /// <summary>A button press: the public method on the first active, enabled component of that type (of that object: Object.Component.Method).</summary>
     static void Tap(string target, string arg)
     {
-        int dot = target.LastIndexOf('.');
-        string typeName = dot > 0 ? target.Substring(0, dot) : target, name = target.Substring(dot + 1);
+        int dot = target.LastIndexOf('.'), at = dot > 0 ? target.LastIndexOf('.', dot - 1) : -1;
+        string owner = dot > 0 ? target.Substring(0, dot) : target, typeName = owner.Substring(at + 1), name = target.Substring(dot + 1);
         var type = new[] { typeof(GameManager).Assembly, typeof(GameObject).Assembly }
             .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == typeName && typeof(Component).IsAssignableFrom(t));
-        var comp = type == null ? null : FindActive(type);
-        if (comp == null) { Console.WriteLine("no active component " + typeName); return; }
+        var comp = type == null ? null : FindActive(type, at > 0 ? owner.Substring(0, at) : null);
+        if (comp == null) { Console.WriteLine("no active component " + owner); return; }
         var methods = type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == name).ToArray();
         var method = methods.FirstOrDefault(m => m.GetParameters().Length == (arg == null ? 0 : 1))
                      ?? methods.FirstOrDefault(m => m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(ScrollSnap))
@@ -103,8 +103,8 @@ public static class Program
 
     static bool TryFloat(string s, out float f) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
 
-    static Component FindActive(Type type) =>
-        SceneOrder().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>())
+    static Component FindActive(Type type, string objectName = null) =>
+        SceneOrder().Where(g => g.activeInHierarchy && (objectName == null || g.name == objectName)).SelectMany(g => g.GetComponents<Component>())
             .FirstOrDefault(c => type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled));
 
     /// <summary>The scene's objects, depth first from the roots the builder made, in order (objects spawned at the

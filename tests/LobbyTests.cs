@@ -81,10 +81,13 @@ public class LobbyTests
     [Fact]
     public void PurchasesAnswerUnpaidAndAFailedStoreHidesTheButtons()
     {
-        TestScene.Load();
+        TestScene.NewProfile();
+        string shown = TestScene.Start("tap UIInApp.CALLBACK_BUTTON_Purchase", "tap RestorePurchasesButton.UIInApp.CALLBACK_BUTTON_Purchase", "show");
+        Assert.DoesNotContain("UIInApp", shown);   // neither press was answered with an error
+        Assert.Contains("NoAds: NO ADS", shown);
+        Assert.Contains("Restore: RESTORE PURCHASES", shown);
         foreach (UIInApp button in TestScene.Find<UIInApp>().transform.parent.GetComponentsInChildren<UIInApp>())
         {
-            button.CALLBACK_BUTTON_Purchase();
             Assert.False(button.references.loadingObject.activeSelf);
             Assert.True(button.references.button.interactable);
         }
