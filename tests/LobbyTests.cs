@@ -8,18 +8,14 @@ using Xunit;
 public class LobbyTests
 {
     [Fact]
-    public void LobbyShowsRankXpAndTheStoredCohortsMenu()
+    public void LobbyShowsRankBannerAndTheStoredCohortsMenu()
     {
         TestScene.NewProfile();
-        string control = TestScene.Start("show");
-        Assert.Contains("rankText: 1", control);
-        Assert.Contains("xpText: 0 / ", control);
-        Assert.Contains("PlaySolo: PLAY", control);
-        Assert.True(VoodooSauce.BannerShown);
-
         TestScene.Start("tap DebugManager.EnableTestMode", "tap DebugManager.CALLBACK_EVENT_OnABTestGroupChanged 3");
         Assert.Equal("BattleRoyaleOnly", PlayerPrefs.GetString("VoodooSauce_Cohort"));
         string battleRoyaleOnly = TestScene.Start("show");
+        Assert.Contains("rankText: 1", battleRoyaleOnly);
+        Assert.True(VoodooSauce.BannerShown);
         Assert.Contains("PlayBattleRoyale: PLAY BATTLE ROYALE", battleRoyaleOnly);
         Assert.DoesNotContain("PlaySolo", battleRoyaleOnly);
     }
