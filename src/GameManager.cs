@@ -36,6 +36,8 @@ public class GameManager : MonoBehaviour
         public string[] botNames;
         [Tooltip("Half the side of the square around the map's centre that holes stay in")]
         public float mapHalfSize = 50f;
+        [Tooltip("The city's map, asleep in the lobby: it wakes when a match loads, after the test panel's toggles")]
+        public GameObject mapObject;
     }
 
     [SerializeField]
@@ -136,6 +138,7 @@ public class GameManager : MonoBehaviour
     public void LoadGame()
     {
         HoleLobbyManager.Instance.references.lobbyObject.SetActive(false);
+        references.mapObject.SetActive(true);
         UIManager.Instance.InitGame();
         UIManager.Instance.SetTips(string.Format("TXT_TIPS_{0}", Random.Range(0, TIPS_COUNT)));
 

@@ -113,6 +113,20 @@ public class LobbyTests
     }
 
     [Fact]
+    public void GreenSeaToggleTintsTheNextMatchsSea()
+    {
+        foreach (bool green in new[] { true, false })
+        {
+            TestScene.NewProfile();
+            TestScene.Start("tap DebugManager.EnableTestMode", green ? "tap DebugManager.CALLBACK_TOGGLE_ToggleGreenSea true" : "",
+                "tap HoleLobbyManager.CALLBACK_BUTTON_PlaySolo", "wait 1");
+            MeshRenderer sea = TestScene.Find<Sea>().GetComponent<MeshRenderer>();
+            Assert.Equal(green, sea.material.GetColor("_Color") == Color.green);
+            Assert.Equal(!green, sea.receiveShadows);
+        }
+    }
+
+    [Fact]
     public void VibrationsToggleIsSaved()
     {
         TestScene.Load();

@@ -16,6 +16,7 @@ namespace UnityEngine
         }
 
         public void SetColor(string property, Color value) { _colors[property] = value; }
+        public Color GetColor(string property) { Color c; return _colors.TryGetValue(property, out c) ? c : default(Color); }
     }
 
     /// <summary>Per-renderer overrides that leave the shared material alone.</summary>
