@@ -187,24 +187,22 @@ namespace DG.Tweening
             _running.RemoveAll(t => !t.active);
         }
 
-        internal static int KillTarget(object target, bool complete)
+        internal static int KillTarget(object target)
         {
             int n = 0;
             foreach (var t in _running.ToArray())
-                if (t.active && ReferenceEquals(t.target, target)) { t.Kill(complete); n++; }
+                if (t.active && ReferenceEquals(t.target, target)) { t.Kill(); n++; }
             return n;
         }
     }
 
     public static class TweenExtensions
     {
-        /// <summary>Stops the tween (null-safe, as in the library); with complete it first jumps to the end and fires OnComplete.</summary>
-        public static void Kill(this Tween t, bool complete = false)
+        /// <summary>Stops the tween where it is, without firing OnComplete (null-safe, as in the library).</summary>
+        public static void Kill(this Tween t)
         {
             if (t == null || !t.active) return;
-            if (!complete) { t.active = false; return; }
-            t.Goto(t.FullDuration);
-            t.Finish();
+            t.active = false;
         }
     }
 
@@ -264,10 +262,11 @@ namespace DG.Tweening
                 y => { Vector2 p = target.anchoredPosition; p.y = y; target.anchoredPosition = p; }, endValue, duration, Mathf.LerpUnclamped);
         }
 
-        /// <summary>Kills every running tween whose target is this object; returns how many.</summary>
+        /// <summary>Kills every running tween whose target is this object, as Kill does; returns how many. The scripts
+        /// pass complete only as false, so completing first is not supported.</summary>
         public static int DOKill(this Component target, bool complete = false)
         {
-            return DOTween.KillTarget(target, complete);
+            return DOTween.KillTarget(target);
         }
     }
 }

@@ -16,8 +16,6 @@ namespace UnityStandardAssets.Cameras
         }
 
         protected abstract void FollowTarget(float deltaTime);
-
-        public virtual void SetTarget(Transform newTransform) { m_Target = newTransform; }
     }
 }
 

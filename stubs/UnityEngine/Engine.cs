@@ -83,7 +83,6 @@ namespace UnityEngine
             SceneManager.Clear();
             Time.Reset();
             Input.Reset();
-            Handheld.VibrateCount = 0;
         }
     }
 

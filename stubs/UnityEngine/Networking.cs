@@ -6,7 +6,6 @@ namespace UnityEngine.Networking
 {
     [AttributeUsage(AttributeTargets.Method)] public class ServerCallbackAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Method)] public class ClientRpcAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Method)] public class CommandAttribute : Attribute { }
 
     /// <summary>The link between the server and a client; here only the host's own client.</summary>
     public class NetworkConnection { }
@@ -29,7 +28,7 @@ namespace UnityEngine.Networking
     }
 
     /// <summary>
-    /// A networked behaviour. With no code weaver, [ClientRpc] and [Command] methods are plain calls that
+    /// A networked behaviour. With no code weaver, [ClientRpc] methods are plain calls that
     /// run here, and the host holds every object as server.
     /// </summary>
     public class NetworkBehaviour : MonoBehaviour

@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool isTrigger;
-        public bool enabled = true;
 
         public Collider() { Physics._colliders.Add(this); }
 
@@ -31,23 +30,9 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-
-        internal override void GetWorldBounds(out Vector3 min, out Vector3 max)
-        {
-            Vector3 c = transform.TransformPoint(center), s = transform.lossyScale;
-            float r = Math.Abs(radius) * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            min = c - new Vector3(r, r, r); max = c + new Vector3(r, r, r);
-        }
-    }
-
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
         [field: NonSerialized] public Vector3 velocity { get; set; }
         [field: NonSerialized] public Vector3 angularVelocity { get; set; }   // kept, not integrated (colliders ignore rotation)
         [NonSerialized] internal float _dy, _push;                            // this frame's vertical move and rest correction
@@ -59,18 +44,12 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody { get; internal set; }
-        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
     }
 
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-        public Transform transform => rigidbody != null ? rigidbody.transform : collider?.transform;
     }
 
     public static class Physics
@@ -98,9 +77,9 @@ namespace UnityEngine
             _ignore[layer2 & 31, layer1 & 31] = ignore;
         }
 
-        static bool Live(Collider c) => c != null && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy;
+        static bool Live(Collider c) => c != null && c.gameObject != null && c.gameObject.activeInHierarchy;
 
-        /// <summary>Every active enabled collider whose box the segment crosses (triggers included), nearest first.</summary>
+        /// <summary>Every active collider whose box the segment crosses (triggers included), nearest first.</summary>
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity)
         {
             var hits = new List<RaycastHit>();
@@ -115,7 +94,7 @@ namespace UnityEngine
                 {
                     float tIn = Math.Max(0f, Math.Max(n0, Math.Max(n1, n2))), tOut = Math.Min(f0, Math.Min(f1, f2));
                     if (tIn <= tOut && tIn <= maxDistance)
-                        hits.Add(new RaycastHit { collider = c, point = origin + d * tIn, distance = tIn });
+                        hits.Add(new RaycastHit { collider = c, distance = tIn });
                 }
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -139,7 +118,7 @@ namespace UnityEngine
             {
                 rb._dy = rb._push = 0f;
                 if (rb.isKinematic || !rb.gameObject.activeInHierarchy) continue;
-                if (rb.useGravity) rb.velocity += gravity * dt;
+                rb.velocity += gravity * dt;
                 Vector3 move = rb.velocity * dt;
                 if (move.sqrMagnitude > 0f) rb.transform.position += move;
                 rb._dy = move.y;
@@ -211,8 +190,8 @@ namespace UnityEngine
                     _collisionsNow.Add(key);
                     if (!_collisions.Contains(key))
                     {
-                        Send(a, "OnCollisionEnter", new Collision { collider = b.c, rigidbody = b.rb });
-                        Send(b, "OnCollisionEnter", new Collision { collider = a.c, rigidbody = a.rb });
+                        Send(a, "OnCollisionEnter", new Collision { collider = b.c });
+                        Send(b, "OnCollisionEnter", new Collision { collider = a.c });
                     }
                 }
             }

@@ -84,12 +84,11 @@ namespace UnityEngine
         public float range = 10f;
     }
 
+    /// <summary>Emits nothing: Play and Stop do nothing here.</summary>
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class RuntimeAnimatorController : Object { }

@@ -76,11 +76,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Vibration: only counted.</summary>
+    /// <summary>Vibration: nothing happens here.</summary>
     public static class Handheld
     {
-        public static int VibrateCount;
-        public static void Vibrate() => VibrateCount++;
+        public static void Vibrate() { }
     }
 
     /// <summary>Key/value store kept in memory, loaded lazily from the JSON file FilePath and written there by Save.</summary>
