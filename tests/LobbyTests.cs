@@ -120,7 +120,7 @@ public class LobbyTests
             TestScene.Start("tap DebugManager.EnableTestMode", green ? "tap DebugManager.CALLBACK_TOGGLE_ToggleGreenSea true" : "",
                 "tap HoleLobbyManager.CALLBACK_BUTTON_PlaySolo", "wait 1");
             MeshRenderer sea = TestScene.Find<Sea>().GetComponent<MeshRenderer>();
-            Assert.Equal(green, sea.material.GetColor("_Color") == Color.green);
+            Assert.Equal(green, sea.material.GetColor("_Color").Equals(Color.green));
             Assert.Equal(!green, sea.receiveShadows);
         }
     }
