@@ -25,7 +25,8 @@ namespace Lean.Localization
         public static LeanTranslation GetTranslation(string phraseName)
         {
             if (_phrases == null) Load();
-            return phraseName != null && _phrases.TryGetValue(phraseName, out var t) ? t : null;
+            LeanTranslation t;
+            return phraseName != null && _phrases.TryGetValue(phraseName, out t) ? t : null;
         }
 
         /// <summary>The phrase's text, or null where the phrase is missing.</summary>

@@ -51,8 +51,10 @@ namespace UnityEngine
         internal Transform _transform;
         internal bool _activeSelf = true, _keep;
 
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
+        private string _tag = "Untagged";
+        private int _layer;
+        public string tag { get { return _tag; } set { _tag = value; } }
+        public int layer { get { return _layer; } set { _layer = value; } }
 
         public GameObject(string name)
         {
@@ -283,7 +285,8 @@ namespace UnityEngine
     /// <summary>A UI transform; anchoredPosition is a plain value (no layout is computed).</summary>
     public class RectTransform : Transform
     {
-        public Vector2 anchoredPosition { get; set; }
+        private Vector2 _anchoredPosition;
+        public Vector2 anchoredPosition { get { return _anchoredPosition; } set { _anchoredPosition = value; } }
     }
 
     /// <summary>A data asset that lives outside the scene.</summary>
@@ -331,8 +334,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
-        public string menuName { get; set; }
-        public string fileName { get; set; }
+        public string menuName;
+        public string fileName;
     }
 
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }

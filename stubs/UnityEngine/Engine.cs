@@ -92,23 +92,28 @@ namespace UnityEngine
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> Behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> Coroutines = new List<Coroutine>();
-        internal static readonly List<(MonoBehaviour owner, string method, double at)> Invokes = new List<(MonoBehaviour, string, double)>();
+        internal static readonly List<PendingInvoke> Invokes = new List<PendingInvoke>();
+        /// <summary>An Invoke request: the method to call on owner once the clock reaches at.</summary>
+        internal struct PendingInvoke { public MonoBehaviour owner; public string method; public double at; }
         internal static readonly List<Object> DestroyQueue = new List<Object>();
         const double Eps = 1e-4;
 
         // ---- messages ----
 
-        static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo>> _methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 
         /// <summary>The first method of that name (zero or one parameter) from the most derived class up.</summary>
         static MethodInfo FindMethod(Type type, string name)
         {
-            if (_methods.TryGetValue((type, name), out var found)) return found;
+            Dictionary<string, MethodInfo> byName;
+            if (!_methods.TryGetValue(type, out byName)) _methods[type] = byName = new Dictionary<string, MethodInfo>();
+            MethodInfo found;
+            if (byName.TryGetValue(name, out found)) return found;
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var m in t.GetMethods(flags))
                     if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1) { found = m; break; }
-            return _methods[(type, name)] = found;
+            return byName[name] = found;
         }
 
         /// <summary>Calls a message if the script has it; a returned IEnumerator runs as a coroutine. False if missing.</summary>
@@ -318,7 +323,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour b, string method, float delay) => Invokes.Add((b, method, Time._time + delay));
+        internal static void AddInvoke(MonoBehaviour b, string method, float delay) => Invokes.Add(new PendingInvoke { owner = b, method = method, at = Time._time + delay });
 
         /// <summary>Calls the Invoke requests that are due, earliest first; those of destroyed behaviours are dropped.</summary>
         internal static void RunInvokes()
@@ -327,9 +332,9 @@ namespace UnityEngine
             if (due.Count == 0) return;
             Invokes.RemoveAll(i => Time._time + Eps >= i.at);
             due.Sort((a, b) => a.at.CompareTo(b.at));
-            foreach (var (owner, method, _) in due)
-                if (!owner._destroyed && !Call(owner, method))
-                    Debug.LogError($"Trying to Invoke method: {owner.GetType().Name}.{method} couldn't be called.");
+            foreach (var i in due)
+                if (!i.owner._destroyed && !Call(i.owner, i.method))
+                    Debug.LogError($"Trying to Invoke method: {i.owner.GetType().Name}.{i.method} couldn't be called.");
         }
 
         // ---- Instantiate ----
@@ -397,7 +402,8 @@ namespace UnityEngine
         /// </summary>
         static FieldInfo[] Fields(Type type)
         {
-            if (_fields.TryGetValue(type, out var cached)) return cached;
+            FieldInfo[] cached;
+            if (_fields.TryGetValue(type, out cached)) return cached;
             var list = new List<FieldInfo>();
             for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -424,7 +430,8 @@ namespace UnityEngine
         static object CopyValue(object v, Dictionary<Object, Object> map)
         {
             if (v == null) return null;
-            if (v is Object o) return map != null && map.TryGetValue(o, out var mapped) ? mapped : o;
+            Object mapped;
+            if (v is Object o) return map != null && map.TryGetValue(o, out mapped) ? mapped : o;
             var type = v.GetType();
             if (v is string || type.IsValueType) return v;
             if (v is Array array && array.Rank == 1)

@@ -33,7 +33,8 @@ namespace UnityEngine.Networking
     /// </summary>
     public class NetworkBehaviour : MonoBehaviour
     {
-        [field: NonSerialized] public bool isLocalPlayer { get; internal set; }
+        [NonSerialized] private bool _isLocalPlayer;
+        public bool isLocalPlayer { get { return _isLocalPlayer; } internal set { _isLocalPlayer = value; } }
     }
 
     public class NetworkManager : MonoBehaviour

@@ -33,8 +33,10 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        [field: NonSerialized] public Vector3 velocity { get; set; }
-        [field: NonSerialized] public Vector3 angularVelocity { get; set; }   // kept, not integrated (colliders ignore rotation)
+        [NonSerialized] private Vector3 _velocity;
+        [NonSerialized] private Vector3 _angularVelocity;
+        public Vector3 velocity { get { return _velocity; } set { _velocity = value; } }
+        public Vector3 angularVelocity { get { return _angularVelocity; } set { _angularVelocity = value; } }   // kept, not integrated (colliders ignore rotation)
         [NonSerialized] internal float _dy, _push;                            // this frame's vertical move and rest correction
 
         public Rigidbody() { Physics._bodies.Add(this); }
@@ -43,13 +45,16 @@ namespace UnityEngine
     /// <summary>What one side of a collision learns about the other side.</summary>
     public class Collision
     {
-        public Collider collider { get; internal set; }
+        private Collider _collider;
+        public Collider collider { get { return _collider; } internal set { _collider = value; } }
     }
 
     public struct RaycastHit
     {
-        public Collider collider { get; internal set; }
-        public float distance { get; internal set; }
+        private Collider _collider;
+        private float _distance;
+        public Collider collider { get { return _collider; } internal set { _collider = value; } }
+        public float distance { get { return _distance; } internal set { _distance = value; } }
     }
 
     public static class Physics
@@ -66,9 +71,9 @@ namespace UnityEngine
         static int _count;
         static float[] _keys = new float[256];   // min x per entry, sorted together with _order
         static int[] _order = new int[256];
-        static readonly List<(int a, int b)> _candidates = new List<(int, int)>();
-        static Dictionary<long, (Collider a, Collider b)> _triggers = new Dictionary<long, (Collider, Collider)>();
-        static Dictionary<long, (Collider a, Collider b)> _triggersNow = new Dictionary<long, (Collider, Collider)>();
+        static readonly List<KeyValuePair<int, int>> _candidates = new List<KeyValuePair<int, int>>();   // entry index pairs
+        static Dictionary<long, KeyValuePair<Collider, Collider>> _triggers = new Dictionary<long, KeyValuePair<Collider, Collider>>();
+        static Dictionary<long, KeyValuePair<Collider, Collider>> _triggersNow = new Dictionary<long, KeyValuePair<Collider, Collider>>();
         static HashSet<long> _collisions = new HashSet<long>(), _collisionsNow = new HashSet<long>();
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -149,13 +154,14 @@ namespace UnityEngine
                 {
                     ref Entry b = ref _entries[_order[j]];
                     if (!a.hasRb && !b.hasRb || ReferenceEquals(a.rb, b.rb)) continue;
-                    if (Overlap(a, b)) _candidates.Add((_order[i], _order[j]));
+                    if (Overlap(a, b)) _candidates.Add(new KeyValuePair<int, int>(_order[i], _order[j]));
                 }
             }
 
             // 3. Rest falling bodies on top of the solid colliders they sank into.
-            foreach (var (i, j) in _candidates)
+            foreach (var pair in _candidates)
             {
+                int i = pair.Key, j = pair.Value;
                 RestOn(ref _entries[i], ref _entries[j]);
                 RestOn(ref _entries[j], ref _entries[i]);
             }
@@ -173,15 +179,16 @@ namespace UnityEngine
             }
 
             // 4. Contacts: trigger enter/stay, collision enter.
-            foreach (var (i, j) in _candidates)
+            foreach (var pair in _candidates)
             {
+                int i = pair.Key, j = pair.Value;
                 Entry a = _entries[i], b = _entries[j];
                 if (!Overlap(a, b)) continue;
                 long ia = (uint)a.c.GetInstanceID(), ib = (uint)b.c.GetInstanceID();
                 long key = ia < ib ? (ia << 32) | ib : (ib << 32) | ia;
                 if (a.trigger || b.trigger)
                 {
-                    _triggersNow[key] = (a.c, b.c);
+                    _triggersNow[key] = new KeyValuePair<Collider, Collider>(a.c, b.c);
                     if (!_triggers.ContainsKey(key)) { Send(a, "OnTriggerEnter", b.c); Send(b, "OnTriggerEnter", a.c); }
                     Send(a, "OnTriggerStay", b.c); Send(b, "OnTriggerStay", a.c);
                 }
@@ -199,14 +206,18 @@ namespace UnityEngine
             // 5. Trigger exits for pairs that stopped overlapping (a disabled or destroyed side just drops the pair).
             foreach (var kv in _triggers)
             {
-                var (a, b) = kv.Value;
+                Collider a = kv.Value.Key, b = kv.Value.Value;
                 if (_triggersNow.ContainsKey(kv.Key) || !Live(a) || !Live(b)) continue;
                 Send(a, a.attachedRigidbody, "OnTriggerExit", b);
                 Send(b, b.attachedRigidbody, "OnTriggerExit", a);
             }
-            (_triggers, _triggersNow) = (_triggersNow, _triggers);
+            var triggers = _triggers;
+            _triggers = _triggersNow;
+            _triggersNow = triggers;
             _triggersNow.Clear();
-            (_collisions, _collisionsNow) = (_collisionsNow, _collisions);
+            var collisions = _collisions;
+            _collisions = _collisionsNow;
+            _collisionsNow = collisions;
             _collisionsNow.Clear();
         }
 

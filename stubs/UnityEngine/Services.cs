@@ -11,34 +11,36 @@ namespace UnityEngine
     public static class Time
     {
         internal static double _time;
-        public static float time { get; private set; }
-        public static float deltaTime { get; private set; }
-        public static int frameCount { get; private set; }
+        private static float _deltaTime;
+        private static int _frameCount;
+        public static float time { get { return (float)_time; } }
+        public static float deltaTime { get { return _deltaTime; } }
+        public static int frameCount { get { return _frameCount; } }
 
         internal static void Advance(float dt)
         {
             _time += dt;
-            time = (float)_time;
-            deltaTime = dt;
-            frameCount++;
+            _deltaTime = dt;
+            _frameCount++;
         }
 
-        internal static void Reset() { _time = 0; time = deltaTime = 0f; frameCount = 0; }
+        internal static void Reset() { _time = 0; _deltaTime = 0f; _frameCount = 0; }
     }
 
     /// <summary>The pointer, set by the host. Down is true during the one frame after the press.</summary>
     public static class Input
     {
         static bool _held, _prevHeld, _down;
-        public static Vector3 mousePosition { get; private set; }
+        private static Vector3 _mousePosition;
+        public static Vector3 mousePosition { get { return _mousePosition; } }
 
         /// <summary>Host setter: pointer held or not, at a screen position.</summary>
-        public static void SetMouse(bool held, Vector3 position) { _held = held; mousePosition = position; }
+        public static void SetMouse(bool held, Vector3 position) { _held = held; _mousePosition = position; }
         public static bool GetMouseButton(int button) => button == 0 && _held;
         public static bool GetMouseButtonDown(int button) => button == 0 && _down;
 
         internal static void NewFrame() { _down = _held && !_prevHeld; _prevHeld = _held; }
-        internal static void Reset() { _held = _prevHeld = _down = false; mousePosition = Vector3.zero; }
+        internal static void Reset() { _held = _prevHeld = _down = false; _mousePosition = Vector3.zero; }
     }
 
     /// <summary>Console output; silent unless the environment variable ENGINE_LOG is set (then to stderr), so stdout stays the game's.</summary>
@@ -87,14 +89,15 @@ namespace UnityEngine
     {
         internal sealed class Store
         {
-            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
-            public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
+            public Dictionary<string, int> ints = new Dictionary<string, int>();
+            public Dictionary<string, float> floats = new Dictionary<string, float>();
+            public Dictionary<string, string> strings = new Dictionary<string, string>();
         }
 
         static readonly JsonSerializerOptions Options = new JsonSerializerOptions
         {
             WriteIndented = true,
+            IncludeFields = true,
             NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals,
         };
         static string _path = "prefs.json";
@@ -114,9 +117,24 @@ namespace UnityEngine
             return new Store();
         }
 
-        public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
+        public static int GetInt(string key, int defaultValue = 0)
+        {
+            int v;
+            return S.ints.TryGetValue(key, out v) ? v : defaultValue;
+        }
+
+        public static float GetFloat(string key, float defaultValue = 0f)
+        {
+            float v;
+            return S.floats.TryGetValue(key, out v) ? v : defaultValue;
+        }
+
+        public static string GetString(string key, string defaultValue = "")
+        {
+            string v;
+            return S.strings.TryGetValue(key, out v) ? v : defaultValue;
+        }
+
         public static void SetInt(string key, int value) { DeleteKey(key); S.ints[key] = value; }
         public static void SetFloat(string key, float value) { DeleteKey(key); S.floats[key] = value; }
         public static void SetString(string key, string value) { DeleteKey(key); S.strings[key] = value; }
@@ -135,8 +153,9 @@ namespace UnityEngine
     /// <summary>Text file asset.</summary>
     public class TextAsset : Object
     {
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; }
+        private readonly string _text;
+        public TextAsset(string text) { _text = text; }
+        public string text { get { return _text; } }
     }
 
     /// <summary>Assets by name from the Resources folder next to the program.</summary>
@@ -170,7 +189,8 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        public string name { get; internal set; }
+        private string _name;
+        public string name { get { return _name; } internal set { _name = value; } }
     }
 
     /// <summary>Scenes are builders registered by the host; loading one destroys what is not kept and builds it again.</summary>
@@ -192,7 +212,8 @@ namespace UnityEngine.SceneManagement
         /// <summary>Host: makes the scene active and runs its builder now.</summary>
         public static void LoadSceneNow(string sceneName)
         {
-            if (!_builders.TryGetValue(sceneName, out var build)) throw new ArgumentException($"Scene '{sceneName}' is not registered.");
+            Action build;
+            if (!_builders.TryGetValue(sceneName, out build)) throw new ArgumentException($"Scene '{sceneName}' is not registered.");
             _active = sceneName;
             build();
         }
