@@ -276,7 +276,8 @@ namespace UnityEngine
 
         public static int NameToLayer(string name)
         {
-            if (!_layers.TryGetValue(name, out int layer)) _layers[name] = layer = _next++;
+            int layer;
+            if (!_layers.TryGetValue(name, out layer)) _layers[name] = layer = _next++;
             return layer;
         }
     }

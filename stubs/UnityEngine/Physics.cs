@@ -93,9 +93,11 @@ namespace UnityEngine
             foreach (var c in _colliders)
             {
                 if (!Live(c)) continue;
-                c.GetWorldBounds(out Vector3 min, out Vector3 max);
-                if (Slab(origin.x, d.x, min.x, max.x, out float n0, out float f0) && Slab(origin.y, d.y, min.y, max.y, out float n1, out float f1)
-                    && Slab(origin.z, d.z, min.z, max.z, out float n2, out float f2))
+                Vector3 min, max;
+                float n0, f0, n1, f1, n2, f2;
+                c.GetWorldBounds(out min, out max);
+                if (Slab(origin.x, d.x, min.x, max.x, out n0, out f0) && Slab(origin.y, d.y, min.y, max.y, out n1, out f1)
+                    && Slab(origin.z, d.z, min.z, max.z, out n2, out f2))
                 {
                     float tIn = Math.Max(0f, Math.Max(n0, Math.Max(n1, n2))), tOut = Math.Min(f0, Math.Min(f1, f2));
                     if (tIn <= tOut && tIn <= maxDistance)
