@@ -108,6 +108,7 @@ public partial class FallingObject : MonoBehaviour
 
     private void OnDestroy()
     {
+        foreach (Material material in _baseMaterials.Values) Destroy(material);
         _baseMaterials.Clear();
     }
     #endregion

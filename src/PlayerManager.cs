@@ -19,8 +19,8 @@ public class PlayerManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns the first rank whose threshold is above totalXp, so thresholds must ascend; past the
-	/// last one it stays at the last rank. With thresholds 0, 100, 300 and 250 XP, it returns 2.
+	/// Returns the last rank whose threshold totalXp has reached, so thresholds must ascend from the
+	/// first rank's 0. With thresholds 0, 100, 300 and 250 XP, it returns 1; from 300 XP on, 2.
 	/// </summary>
 	public int GetRank(int totalXp)
 	{
@@ -29,7 +29,7 @@ public class PlayerManager : MonoBehaviour
 			PlayerRankInfos infos = RankInfos[i];
 			if(totalXp < infos.requiredXp)
 			{
-				return i;
+				return i - 1;
 			}
 		}
 		return RankInfos.Length - 1;

@@ -21,18 +21,20 @@ public class UIPlayerRank : MonoBehaviour {
     #region PUBLIC
 
     /// <summary>
-    /// Shows the rank for this XP as PlayerManager numbers it (with a first threshold of 0 a new
-    /// player is rank 1), its medal, and the XP as "xp / requiredXp XP", requiredXp being the XP
-    /// that leaves this rank. The last rank shown is kept in PlayerPrefs: a higher rank than that is
+    /// Shows the rank reached with this XP counted from 1 (PlayerManager's rank 0 is rank 1), its
+    /// medal, and the XP as "xp / requiredXp XP", requiredXp being the next rank's threshold (at the
+    /// last rank, its own). The last rank shown is kept in PlayerPrefs: a higher rank than that is
     /// logged, and a profile's very first show logs nothing.
     /// </summary>
     public void UpdateXp(int xp) {
-        int rank = PlayerManager.Instance.GetRank(xp);
-        PlayerManager.PlayerRankInfos infos = PlayerManager.Instance.GetRankInfos(rank);
+        int reached = PlayerManager.Instance.GetRank(xp);
+        PlayerManager.PlayerRankInfos infos = PlayerManager.Instance.GetRankInfos(reached);
+        int rank = reached + 1;
+        int nextXp = rank < PlayerManager.Instance.RankInfos.Length ? PlayerManager.Instance.GetRankInfos(rank).requiredXp : infos.requiredXp;
 
         references.medalImage.sprite = infos.medal;
         references.rankText.text = rank.ToString();
-        references.xpText.text = string.Format("{0} / {1} XP", xp, infos.requiredXp);
+        references.xpText.text = string.Format("{0} / {1} XP", xp, nextXp);
 
         // -1 stands for nothing shown yet on this profile.
         int lastRank = PlayerPrefs.GetInt(KEY_LAST_RANK_SHOWN, -1);

@@ -39,8 +39,14 @@ public class UIRewardedVideo : MonoBehaviour {
         });
     }
 
+    private float _shownFadeAlpha;
+
     private void HideRVFinished() {
         references.rvObject.SetActive(false);
+        // Back to its shown alpha, which ShowRV's From() fades in to the next time.
+        Color color = references.fadeImage.color;
+        color.a = _shownFadeAlpha;
+        references.fadeImage.color = color;
     }
     public void HideRV() {
         // Disabled first so a second tap cannot call HideRV or StartGame again while the popup
@@ -48,6 +54,7 @@ public class UIRewardedVideo : MonoBehaviour {
         references.yesButton.interactable = false;
         references.noButton.interactable = false;
 
+        _shownFadeAlpha = references.fadeImage.color.a;
         references.fadeImage.DOFade(0f, .3f);
         references.rvPopup.DOScale(Vector3.zero, .3f).SetEase(Ease.InBack).OnComplete(HideRVFinished);
     }

@@ -31,6 +31,7 @@ public class UISkinNotification : MonoBehaviour {
     #region PRIVATE MEMBER
     private bool showingSkinUnlock = false;
     private List<SkinParameters> toShowSkinList = new List<SkinParameters>();
+    private Sequence currentSequence;
     #endregion
 
     #region PUBLIC
@@ -66,12 +67,15 @@ public class UISkinNotification : MonoBehaviour {
             // Timeline: 0.5s slide in, 0.3s pause, 0.2s check pop, 1.5s hold, 0.3s slide out, 2.8s
             // in total.
             Sequence seq = DOTween.Sequence();
+            currentSequence = seq;
             seq.Append(references.skinNotification.DOAnchorPosY(100f, .5f).SetEase(Ease.OutBack));
             seq.AppendInterval(.3f);
             seq.Append(references.unlockCheckTransform.DOScale(1f, .2f).SetEase(Ease.OutBack));
             seq.AppendInterval(1.5f);
             seq.Append(references.skinNotification.DOAnchorPosY(300f, .3f).SetEase(Ease.InBack));
             seq.OnComplete(delegate {
+                // A banner started since then holds the flag; its own end shows what is queued.
+                if (currentSequence != seq) return;
                 showingSkinUnlock = false;
                 if (toShowSkinList.Count > 0) {
                     // Shown before RemoveAt; ShowNotification reads the skin immediately, and the
@@ -97,10 +101,12 @@ public class UISkinNotification : MonoBehaviour {
         references.animalNameText.text = string.Format(LocalizationManager.GetTranslation("TXT_SKIN_ZOO_ESCAPE_CAPTURE"), LocalizationManager.GetTranslation(animalName));
 
         Sequence seq = DOTween.Sequence();
+        currentSequence = seq;
         seq.Append(references.animalNotification.DOAnchorPosY(100f, .5f).SetEase(Ease.OutBack));
         seq.AppendInterval(1.5f);
         seq.Append(references.animalNotification.DOAnchorPosY(300f, .3f).SetEase(Ease.InBack));
         seq.OnComplete(delegate {
+            if (currentSequence != seq) return;
             showingSkinUnlock = false;
             if (toShowSkinList.Count > 0) {
                 ShowNotification(toShowSkinList[0]);

@@ -46,6 +46,7 @@ public class LobbyTests
         popup = TestScene.Find<UIRewardedVideo>().references.rvObject;
         TestScene.Find<UIRewardedVideo>().ShowRV();
         EngineHost.Run(0.5f);
+        float shownFade = TestScene.Find<UIRewardedVideo>().references.fadeImage.color.a;
         TestScene.Find<UIRewardedVideo>().CALLBACK_BUTTON_OnYes();
         EngineHost.Run(0.5f);
         Assert.True(popup.activeSelf);
@@ -56,6 +57,11 @@ public class LobbyTests
         Assert.False(popup.activeSelf);
         Assert.False(HoleLobbyManager.Instance.EnableBiggerStart);
         Assert.True(GameManager.Instance.HasGameLoaded);
+
+        // Shown again, its background fades back in after the hide faded it out.
+        TestScene.Find<UIRewardedVideo>().ShowRV();
+        EngineHost.Run(0.5f);
+        Assert.Equal(shownFade, TestScene.Find<UIRewardedVideo>().references.fadeImage.color.a);
     }
 
     [Fact]
@@ -103,7 +109,7 @@ public class LobbyTests
         DebugManager.Instance.EnableTestMode();
         for (int i = 0; i < 3; i++) DebugManager.Instance.CALLBACK_BUTTON_AddXp();
         Assert.Contains("xpText: 303 / ", TestScene.Shown());
-        Assert.Contains("rankText: " + PlayerManager.Instance.GetRank(303), TestScene.Shown());
+        Assert.Contains("rankText: " + (PlayerManager.Instance.GetRank(303) + 1), TestScene.Shown());
 
         DebugManager.Instance.CALLBACK_BUTTON_ResetGame();
         EngineHost.Run(0.2f);

@@ -43,15 +43,16 @@ public class RulesTests
     }
 
     [Fact]
-    public void RankIsTheFirstThresholdAboveTheXpAndStopsAtTheLast()
+    public void RankIsTheLastThresholdReachedAndStopsAtTheLast()
     {
         TestScene.Load();
         PlayerManager ranks = PlayerManager.Instance;
         int last = ranks.RankInfos.Length - 1;
         int second = ranks.RankInfos[1].requiredXp;
 
-        Assert.Equal(1, ranks.GetRank(second - 1));
-        Assert.Equal(2, ranks.GetRank(second));
+        Assert.Equal(0, ranks.GetRank(second - 1));
+        Assert.Equal(1, ranks.GetRank(second));
+        Assert.Equal(last - 1, ranks.GetRank(ranks.RankInfos[last].requiredXp - 1));
         Assert.Equal(last, ranks.GetRank(ranks.RankInfos[last].requiredXp + 1000));
         Assert.Same(ranks.RankInfos[0], ranks.GetRankInfos(last + 1));
     }
@@ -62,6 +63,9 @@ public class RulesTests
         TestScene.Load("EasyBots");
         Assert.Equal(6.5f, AppliedSensibility("EasyBots"));
         Assert.Equal(10f, AppliedSensibility("Control"));
+
+        TestScene.Load("BattleRoyaleChronoEasy");
+        Assert.True(HoleLobbyManager.Instance.EnableAlternateBattleRoyalBot);
     }
 
     /// <summary>
