@@ -49,11 +49,7 @@ public static class Program
                 break;
             case "release": Input.SetMouse(false, Input.mousePosition); _held = false; break;
             case "wait" when w.Length == 2 && TryFloat(w[1], out x): EngineHost.Run(x); break;
-            case "show":
-                foreach (var t in SceneOrder().SelectMany(g => g.GetComponents<UnityEngine.UI.Text>()))
-                    if (t.enabled && t.gameObject.activeInHierarchy && !string.IsNullOrWhiteSpace(t.text))
-                        Console.WriteLine("{0}: {1}", t.gameObject.name, t.text.Replace("\r", "").Replace("\n", " / "));
-                break;
+            case "show": foreach (string shown in Shown()) Console.WriteLine(shown); break;
             default: Console.WriteLine("unknown command: " + line); break;
         }
     }
@@ -106,6 +102,12 @@ public static class Program
     static Component FindActive(Type type, string objectName = null) =>
         SceneOrder().Where(g => g.activeInHierarchy && (objectName == null || g.name == objectName)).SelectMany(g => g.GetComponents<Component>())
             .FirstOrDefault(c => type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled));
+
+    /// <summary>What `show` prints: every UI text shown, `object name: text`, in scene order.</summary>
+    public static IEnumerable<string> Shown() =>
+        SceneOrder().SelectMany(g => g.GetComponents<UnityEngine.UI.Text>())
+            .Where(t => t.enabled && t.gameObject.activeInHierarchy && !string.IsNullOrWhiteSpace(t.text))
+            .Select(t => t.gameObject.name + ": " + t.text.Replace("\r", "").Replace("\n", " / "));
 
     /// <summary>The scene's objects, depth first from the roots the builder made, in order (objects spawned at the
     /// root during play, such as holes and walkers, hold no UI and are left out).</summary>

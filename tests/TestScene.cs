@@ -79,10 +79,7 @@ static class TestScene
     /// <summary>The lines `show` would print for the texts active in the scene.</summary>
     public static string Shown()
     {
-        return string.Join("\n", Program.SceneOrder().Where(g => g.activeInHierarchy)
-            .SelectMany(g => g.GetComponents<UnityEngine.UI.Text>())
-            .Where(t => t.enabled && !string.IsNullOrEmpty(t.text))
-            .Select(t => t.gameObject.name + ": " + t.text));
+        return string.Join("\n", Program.Shown());
     }
 
     /// <summary>A fresh scene and a match of that mode started from the lobby's button.</summary>
