@@ -41,23 +41,23 @@ public class AnimalsManager : MonoBehaviour {
             initialPosition = Random.Range(0.0f, 1.0f),
         };
 
-        // Check if simulature exists: the prefab indices of the animals not captured yet
-        var simulatures = new List<int>();
+        // The prefab indices of the animals not captured yet
+        var uncapturedAnimals = new List<int>();
 
         for (int i = 0; i < references.animalPrefabs.Length; i++)
         {
-            if (!references.animalPrefabs[i].IsCaptured) simulatures.Add(i);
+            if (!references.animalPrefabs[i].IsCaptured) uncapturedAnimals.Add(i);
         }
 
-        if (simulatures.Count == 0)
+        if (uncapturedAnimals.Count == 0)
         {
-            // There is no simulature, pick a random animal
+            // Every animal is captured, pick a random animal
             spawnInfo.animalIndex = Random.Range(0, references.animalPrefabs.Length);
         }
         else
         {
             // Pick a non-captured animal
-            spawnInfo.animalIndex = simulatures[Random.Range(0, simulatures.Count)];
+            spawnInfo.animalIndex = uncapturedAnimals[Random.Range(0, uncapturedAnimals.Count)];
         }
 
         return spawnInfo;
