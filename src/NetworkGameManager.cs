@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -32,15 +33,15 @@ public class NetworkGameManager : NetworkBehaviour
 
 		if(!GameManager.Instance.HasGameStarted)
 		{
-			bool _areAllHolesReady = true;
+			bool areAllHolesReady = true;
 
 			foreach(Hole hole in GameManager.Instance.Holes)
 			{
 				// With no holes the loop leaves this true, so spawning starts right away.
-				_areAllHolesReady &= hole.IsReady;
+				areAllHolesReady &= hole.IsReady;
 			}
 
-			if(_areAllHolesReady)
+			if(areAllHolesReady)
 			{
 				SpawnPlayers();
 			}
@@ -54,17 +55,17 @@ public class NetworkGameManager : NetworkBehaviour
 		// One spawn group is chosen at random; every hole and bot shares it.
 		int rand = Random.Range(0, currentMap.references.spawnPoints.Length);
 
-		int _spawnPointCount = currentMap.references.spawnPoints[rand].references.spawnPosition.Length;
+		int spawnPointCount = currentMap.references.spawnPoints[rand].references.spawnPosition.Length;
 
-		System.Collections.Generic.List<int> allSpawnPoints = new System.Collections.Generic.List<int>();
-		for(int i = 0; i < _spawnPointCount; i++)	{ allSpawnPoints.Add(i); }
+		List<int> allSpawnPoints = new List<int>();
+		for(int i = 0; i < spawnPointCount; i++)	{ allSpawnPoints.Add(i); }
 
 		// The shuffled index list gives each hole a different position in the group, so the group
 		// needs at least as many positions as holes.
-		allSpawnPoints = FisherYatesRandom.Fisher_Yates_CardDeck_Shuffle<int>(allSpawnPoints);
+		allSpawnPoints = FisherYatesRandom.Fisher_Yates_CardDeck_Shuffle(allSpawnPoints);
 
 		// One of four right-angle rotations, 0, 90, 180 or 270, shared by all players.
-		int jump = 90 * UnityEngine.Random.Range(0, 4);
+		int jump = 90 * Random.Range(0, 4);
 
 		int count = 0;
 		foreach(Hole hole in GameManager.Instance.Holes)
@@ -116,7 +117,7 @@ public class NetworkGameManager : NetworkBehaviour
             {
                 // Sends duration + 1 after the decrement, so 120 seconds shows 120 down to 1
                 // before the game ends.
-                hole.RpcRemainingTime(Mathf.FloorToInt(duration) + 1);
+                hole.RpcRemainingTime(duration + 1);
             }
             yield return new WaitForSeconds(1f);
         }

@@ -65,7 +65,7 @@ public class NetworkSpawnerManager : NetworkBehaviour
 			RpcSpawnCar(carSpawnInfos);
 
 			// Int Random.Range excludes the max, so the next spawn comes 1 or 2 seconds later.
-			_nextSpawnTime = Time.time + UnityEngine.Random.Range(1, 3);
+			_nextSpawnTime = Time.time + Random.Range(1, 3);
 		}
 	}
 
