@@ -120,8 +120,7 @@ public partial class FallingObject : MonoBehaviour
         if (other.CompareTag("PipeBottom"))
         {
             // The last pipe bottom touched decides who gets the points.
-            Hole capturedBy = other.GetComponentInParent<Hole>();
-            _capturedBy = capturedBy;
+            _capturedBy = other.GetComponentInParent<Hole>();
             
         }
     }
@@ -204,9 +203,9 @@ public partial class FallingObject : MonoBehaviour
         {
             // The duplicate keeps only visuals: colliders, rigidbody and FallingObject are removed
             // so it cannot be swallowed or collide.
-            Transform dupe = Instantiate(base.transform);
+            Transform dupe = Instantiate(transform);
 
-            dupe.SetParent(base.transform.parent);
+            dupe.SetParent(transform.parent);
 
             Collider[] cols = dupe.GetComponentsInChildren<Collider>();
             foreach (Collider col in cols)
@@ -222,9 +221,9 @@ public partial class FallingObject : MonoBehaviour
             if (fallingObject)
                 Destroy(fallingObject);
 
-            dupe.transform.localPosition = base.transform.localPosition;
-            dupe.transform.localScale = base.transform.localScale;
-            dupe.transform.localEulerAngles = base.transform.localEulerAngles;
+            dupe.localPosition = transform.localPosition;
+            dupe.localScale = transform.localScale;
+            dupe.localEulerAngles = transform.localEulerAngles;
             Renderer[] renderers = dupe.GetComponentsInChildren<Renderer>();
             transparentRenderers.AddRange(renderers);
 

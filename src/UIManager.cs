@@ -160,7 +160,7 @@ public partial class UIManager : MonoBehaviour
     }
 
     [SerializeField]
-	public UIManager.EditorReferences references = new UIManager.EditorReferences();
+	public EditorReferences references = new EditorReferences();
 
     private Text currentKillText = null;
     private float currentKillTimer = 0;

@@ -146,7 +146,7 @@ public partial class UISkinListElement : MonoBehaviour {
                     references.progressionObject.SetActive(true);
                     // Example: a state of 3 with an objective of 10 fills 0.3 of the bar. A zero
                     // objective would divide by zero.
-                    references.progressionBarImage.fillAmount = (float)_achievement.GetCurrentState() / (float)_achievement.GetObjective();
+                    references.progressionBarImage.fillAmount = (float)_achievement.GetCurrentState() / _achievement.GetObjective();
                     references.progressionText.text = string.Format("{0} / {1}", _achievement.GetCurrentState(), _achievement.GetObjective());
                     references.progressionBarImage.color = _parameters.mainColor;
                     references.progressionText.color = _parameters.mainColor;
