@@ -20,7 +20,7 @@ public class PlayerManager : MonoBehaviour
 
 	/// <summary>
 	/// Returns the last rank whose threshold totalXp has reached, so thresholds must ascend from the
-	/// first rank's 0. With thresholds 0, 100, 300 and 250 XP, it returns 1; from 300 XP on, 2.
+	/// first rank's 0. With thresholds 0, 100 and 300, 250 XP gives rank 1 and 300 XP or more 2.
 	/// </summary>
 	public int GetRank(int totalXp)
 	{

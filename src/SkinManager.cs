@@ -36,8 +36,8 @@ public class SkinManager : MonoBehaviour
     {
         PlayerData.Instance.RegisterSkinUse(index);
 
-		// Despite the name, this counts distinct non-default skins ever used, not games played.
-		int gameNumber = 0;
+		// Distinct non-default skins ever used.
+		int usedSkinCount = 0;
 		foreach(var skin in Skins)
 		{
 			if(skin.isDefaultSkin)
@@ -45,10 +45,10 @@ public class SkinManager : MonoBehaviour
 
 			if(PlayerData.Instance.HasUsedSkin(skin.skinIndex))
 			{
-				gameNumber++;
+				usedSkinCount++;
 			}
 		}
 
-		AchievementManager.instance.SetPersistentData(AchievementKeys.SkinUsed, gameNumber);
+		AchievementManager.instance.SetPersistentData(AchievementKeys.SkinUsed, usedSkinCount);
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The lobby's jobs through the start: rank and menu, the bigger-start offer, skins, purchases,
+/// The lobby through the start: rank and menu, the bigger-start offer, skins, purchases,
 /// the test panel and the settings.
 /// </summary>
 public class LobbyTests

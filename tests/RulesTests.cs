@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on, run through the scene: XP formulas, ranks, A/B variants and
+/// The rules the game rests on, run through the scene: XP formulas, ranks, A/B variants and
 /// achievement data.
 /// </summary>
 public class RulesTests
