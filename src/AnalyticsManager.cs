@@ -1,3 +1,4 @@
+using GameAnalyticsSDK;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using mixpanel;
@@ -31,12 +32,12 @@ public class AnalyticsManager : MonoBehaviour {
     public static void LogRankUnlocked(int rank)
     {
         // Design event id like "Rank:5".
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent(string.Format("Rank:{0}", rank), 1f);
+        GameAnalytics.NewDesignEvent(string.Format("Rank:{0}", rank), 1f);
     }
 
     public static void LogGameEndMulti(int playerCount)
     {
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent(string.Format("GameEnd:Multi:{0}", playerCount), 1f);
+        GameAnalytics.NewDesignEvent(string.Format("GameEnd:Multi:{0}", playerCount), 1f);
         // Mixpanel gets the event only after a cohort has been stored in PlayerPrefs.
         if (PlayerPrefs.HasKey("VoodooSauce_Cohort"))
         {
@@ -59,7 +60,7 @@ public class AnalyticsManager : MonoBehaviour {
 
     public static void LogSkinUsed(int index)
     {
-        GameAnalyticsSDK.GameAnalytics.NewDesignEvent(string.Format("Skin:{0}", index), 1f);
+        GameAnalytics.NewDesignEvent(string.Format("Skin:{0}", index), 1f);
     }
     #endregion
 }

@@ -1,3 +1,4 @@
+using Colorful;
 using UnityEngine;
 
 /// <summary>
@@ -8,8 +9,8 @@ public class AndroidBrightnessDisable : MonoBehaviour
 {
     void Start()
     {
-        Colorful.BrightnessContrastGamma PSeffect = GetComponent<Colorful.BrightnessContrastGamma>();
-        if (PSeffect)
-            PSeffect.enabled = false;
+        BrightnessContrastGamma brightnessEffect = GetComponent<BrightnessContrastGamma>();
+        if (brightnessEffect)
+            brightnessEffect.enabled = false;
     }
 }

@@ -1,11 +1,13 @@
 using System;
+using FluffyUnderware.Curvy;
+using FluffyUnderware.Curvy.Controllers;
 using UnityEngine;
 
 public class Animal : MonoBehaviour
 {
     private Transform _objectTransform;
     private FallingObject _fallingObject;
-    private FluffyUnderware.Curvy.CurvySpline _spline;
+    private CurvySpline _spline;
     private Collider[] _colliders;
     private Rigidbody _rigidBody;
     private bool _canFall;
@@ -63,7 +65,7 @@ public class Animal : MonoBehaviour
 	    references.splineController.Direction = d;
 	}
 
-	public void SetSpline(FluffyUnderware.Curvy.CurvySpline spline)
+	public void SetSpline(CurvySpline spline)
 	{
 	    _spline = spline;
 	    references.splineController.Spline = spline;
@@ -121,7 +123,7 @@ public class Animal : MonoBehaviour
 	public class EditorReferences
 	{
 	    public Animator animator;
-	    public FluffyUnderware.Curvy.Controllers.SplineController splineController;
+	    public SplineController splineController;
 	    public string type;
 	    public float speed;
 	    public SkinnedMeshRenderer renderer;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Voodoo.Sauce.Internal;
 
@@ -165,7 +166,7 @@ public class DebugManager : MonoBehaviour {
         // fresh start.
         PlayerPrefs.DeleteAll();
 
-        UnityEngine.SceneManagement.SceneManager.LoadScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 
     public void CALLBACK_BUTTON_SizeUp()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 using Random = UnityEngine.Random;
 
 /// <summary>
@@ -24,7 +25,7 @@ public partial class FallingObject : MonoBehaviour
     /// </summary>
     public static float DELAY_TO_RESPAWN = 30f;
 
-    public UnityEngine.Events.UnityAction<bool> OnFallableStateChange;
+    public UnityAction<bool> OnFallableStateChange;
 
     public FallingObjectType objectType;
 

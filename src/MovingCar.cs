@@ -1,11 +1,13 @@
 using System;
+using FluffyUnderware.Curvy;
+using FluffyUnderware.Curvy.Controllers;
 using UnityEngine;
 
 public class MovingCar : MonoBehaviour
 {
     private Transform _objectTransform;
     private FallingObject _fallingObject;
-    private FluffyUnderware.Curvy.CurvySpline _spline;
+    private CurvySpline _spline;
     private Collider[] _colliders;
     private Rigidbody _rigidBody;
     private bool _canFall;
@@ -64,7 +66,7 @@ public class MovingCar : MonoBehaviour
 	    _objectTransform.localRotation = Quaternion.identity;
 	}
 
-	public void SetSpline(FluffyUnderware.Curvy.CurvySpline spline)
+	public void SetSpline(CurvySpline spline)
 	{
 	    _spline = spline;        
 	    references.splineController.Spline = spline;
@@ -122,7 +124,7 @@ public class MovingCar : MonoBehaviour
 	[Serializable]
 	public class EditorReferences
 	{
-	    public FluffyUnderware.Curvy.Controllers.SplineController splineController;
+	    public SplineController splineController;
 	    public GameObject[] skins;
 	}
 }

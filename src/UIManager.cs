@@ -578,9 +578,9 @@ public partial class UIManager : MonoBehaviour
     {
         // Clones the prefab under the prefab's own parent. The prefab itself stays as the
         // template.
-        UIArrowhead go = Instantiate(references.arrowHeadPrefab, references.arrowHeadPrefab.transform.parent);
-        go.gameObject.SetActive(true);
-        return go;
+        UIArrowhead arrowhead = Instantiate(references.arrowHeadPrefab, references.arrowHeadPrefab.transform.parent);
+        arrowhead.gameObject.SetActive(true);
+        return arrowhead;
     }
 
     public void ShowRemainingTime(int sec)
